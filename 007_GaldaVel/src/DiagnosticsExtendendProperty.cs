@@ -1,0 +1,10 @@
+namespace GaldaVel
+{
+    /// <summary>
+    /// Keys for extra properties attached to diagnostic entries.
+    /// </summary>
+    public static class DiagnosticsExtendendProperty
+    {
+        public const string InnerException = "InnerException";
+    }
+}
