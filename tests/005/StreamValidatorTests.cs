@@ -1,0 +1,34 @@
+using System.IO;
+using GaldaVel.Diagnostics;
+using Xunit;
+
+namespace Tests.Diagnostics
+{
+    public class StreamValidatorTests
+    {
+        [Fact]
+        public void NullStreamsAreRejectedUnlessAllowed()
+        {
+            Assert.Equal(1, new StreamValidator(null, "tag").Validate(null).Count);
+            Assert.True(new StreamValidator(null, "tag") { AllowNull = true, Writable = true }.Validate(null).IsValid);
+        }
+
+        [Fact]
+        public void ReadOnlyStreamsFailOnlyWhenWritableIsAsked()
+        {
+            using (var stream = new MemoryStream(new byte[1], false))
+            {
+                Assert.True(new StreamValidator(null, null).Validate(stream).IsValid);
+                Assert.Equal(1, new StreamValidator(null, null) { Writable = true }.Validate(stream).Count);
+            }
+        }
+
+        [Fact]
+        public void TheAttributeMakesAValidatorWithItsSettings()
+        {
+            var validator = (StreamValidator)new StreamValidatorAttribute { Writable = true }.CreateValidator(typeof(Stream));
+            Assert.True(validator.Writable);
+            Assert.False(validator.AllowNull);
+        }
+    }
+}
