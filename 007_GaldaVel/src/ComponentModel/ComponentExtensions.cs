@@ -80,9 +80,9 @@ namespace GaldaVel.ComponentModel
         {
             if (component == null)
                 throw new ArgumentNullException("component");
-            // Only New or Stopped components are started; a Paused, Starting or Shutdown component
+            // Only Created or Stopped components are started; a Paused, Starting or Shutdown component
             // is left as it is and only its current status is reported.
-            if (component.Status == RunningStatus.New || component.Status == RunningStatus.Stopped)
+            if (component.Status == RunningStatus.Created || component.Status == RunningStatus.Stopped)
             {
                 // A Disabled startup mode is never started, so the method then returns false
                 // unless the component is already running.

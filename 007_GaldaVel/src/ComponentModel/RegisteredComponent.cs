@@ -46,8 +46,10 @@ namespace GaldaVel.ComponentModel
 
         public Attributes Attributes { get; private set; }
 
+        [XmlIgnore]
         public Evidence Evidence { get; set; }
 
+        [XmlIgnore]
         public PermissionSet Permissions { get; set; }
 
         public Boolean LoadFromType(Type type)

@@ -19,7 +19,7 @@ namespace GaldaVel.ServiceManager {
         private SafeLock _oLock;
 
         #region Constructors
-        internal Service(): this(null) {
+        internal Service(): this((IRegisteredComponentsReader)null) {
         }
 
         internal Service(IRegisteredComponentsReader registeredServiceReader) {
@@ -351,7 +351,7 @@ namespace GaldaVel.ServiceManager {
         protected override void OnContinue() {
             using (new DiagnosisBlock("Service::OnContinue", DiagnosticsCategory.Service.Default)) {
                 _oServiceProvider.Continue();
-                Continue();
+                base.OnContinue();
             }
         }
 

@@ -229,7 +229,7 @@ namespace GaldaVel.ServiceManager
                 if (evidence == null)
                 {
                     evidence = new Evidence();
-                    evidence.AddHostEvidence(new Zone(SecurityZone.Internet));
+                    evidence.AddHost(new Zone(SecurityZone.Internet));
                     permissions = null;
                 }
 

@@ -170,16 +170,16 @@ namespace GaldaVel.ServiceManager
         {
             using (var diagnosis = new DiagnosisBlock("ServiceManager::Dispose", DiagnosticsCategory.Service.Default))
             {
-                base.Dispose(disposing);
-                // Runs after base disposal so domains queued while disposing are unloaded too.
-                RemoveFreeAppDomains();
-
-                // Must be stopped on disposal.
+                // Must be stopped on disposal, while the provider is still there to stop.
                 if (this.Status != RunningStatus.Stopped)
                 {
                     diagnosis.LogWarning(string.Format(Resources.ErrorDisposeNotStopped, this.Status));
                     this.Stop();
                 }
+
+                base.Dispose(disposing);
+                // Runs after base disposal so domains queued while disposing are unloaded too.
+                RemoveFreeAppDomains();
             }
         }
 

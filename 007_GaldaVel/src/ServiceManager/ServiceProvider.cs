@@ -205,6 +205,11 @@ namespace GaldaVel.ServiceManager
                     // This instance was not found or created. Do linear search.
                     foreach (KeyValuePair<String, Lazy<IService>> oKVP in _oServiceByTypeName)
                     {
+                        // Entries still being made (this one among them) and cached misses hold
+                        // no instance to look at.
+                        if (!oKVP.Value.IsValueCreated || oKVP.Value.Value == null)
+                            continue;
+
                         // Reading Value on each Lazy yields the cached instance. This catches a
                         // request for an interface that a registered service implements but did
                         // not list in Implements.
@@ -354,7 +359,7 @@ namespace GaldaVel.ServiceManager
             }
 
             // The site is cleared even when the service was never registered.
-            service.Site = default(ISite);
+            service.Site = null;
         }   // Unregister service.
 
         /// <summary>
@@ -397,7 +402,7 @@ namespace GaldaVel.ServiceManager
                     foreach (IRegisteredComponent oComponent in _oRegistered)
                     {
                         if (oComponent.GetStartupMode() ==
-                            ComponentStartupMode.RegistrationStart)
+                            StartupMode.Startup)
                         {
                             // A component already in the map is returned without being started
                             // again. The result is not needed; the call exists for its side effect

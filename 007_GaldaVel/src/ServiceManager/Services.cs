@@ -111,7 +111,7 @@ namespace GaldaVel.ServiceManager
 
 				foreach (IRegisteredComponent registration in _oRegistered)
 				{
-					if (registration.GetStartupMode() == StartupMode.Load)
+					if (registration.GetStartupMode() == StartupMode.Startup)
 					{
 						IService service = GetService<IService>(registration.AssemblyQualifiedName);
 						if (service != null)

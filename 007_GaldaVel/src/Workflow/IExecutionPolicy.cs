@@ -1,0 +1,9 @@
+namespace GaldaVel.Workflow
+{
+    /// <summary>
+    /// Decides when an activity runs.
+    /// </summary>
+    public interface IExecutionPolicy
+    {
+    }
+}
