@@ -12,6 +12,7 @@ namespace Examples
         private static readonly Dictionary<string, Action<string[]>> Examples = new Dictionary<string, Action<string[]>>
         {
             { "diagnostics", DiagnosticsExample.Run },
+            { "services", ServicesExample.Run },
         };
 
         public static int Main(string[] args)

@@ -54,6 +54,18 @@ namespace Tests.Framework
         }
     }
 
+    public interface IOwner : IService
+    {
+    }
+
+    [Service("Tests.Framework.ClockService, Tests", true)]
+    public class OwnerService : Service, IOwner
+    {
+        public OwnerService(IServiceManager manager) : base(manager)
+        {
+        }
+    }
+
     /// <summary>
     /// Registers the services of the given types.
     /// </summary>
@@ -97,6 +109,24 @@ namespace Tests.Framework
                 Assert.Equal(RunningStatus.Paused, manager.Status);
                 manager.Continue();
                 Assert.Equal(RunningStatus.Running, manager.Status);
+            }
+            finally
+            {
+                manager.Stop();
+                manager.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ServicesNamedByAnAttributeAreMadeAtTheOwnersStart()
+        {
+            var manager = new ServiceManager(new TypeServiceReader(typeof(OwnerService)));
+            manager.Start();
+            try
+            {
+                var clock = manager.GetService<IOwner>().GetService<IClock>();
+                Assert.IsType<ClockService>(clock);
+                Assert.Equal(RunningStatus.Running, clock.Status);
             }
             finally
             {

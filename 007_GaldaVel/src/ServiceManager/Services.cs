@@ -99,7 +99,7 @@ namespace GaldaVel.ServiceManager
 
 		/// <summary>
 		/// Services already held by the provider start first; then every registration whose startup
-		/// mode is Load is resolved by its assembly qualified name and started, skipping any that
+		/// mode is Startup is resolved by its assembly qualified name and started, skipping any that
 		/// resolve to null.
 		/// </summary>
 		protected override void OnStart()
