@@ -13,6 +13,7 @@ namespace Examples
         {
             { "diagnostics", DiagnosticsExample.Run },
             { "services", ServicesExample.Run },
+            { "expressions", ExpressionsExample.Run },
         };
 
         public static int Main(string[] args)

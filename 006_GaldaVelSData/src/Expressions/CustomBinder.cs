@@ -146,6 +146,14 @@ namespace GaldaVel.SData.Expressions
 		}
 
 		/// <summary>
+		/// Changes the type of the object parameter, with no culture.
+		/// </summary>
+		public object ChangeType( object value, Type type )
+		{
+			return ChangeType( value, type, null );
+		}
+
+		/// <summary>
 		/// Rearranges an argument list so the arguments are placed in the correct position.
 		/// </summary>
 		/// <param name="args"></param>

@@ -11,6 +11,11 @@ namespace GaldaVel.SData.Expressions
         {
         }
 
+        public EqualsExpression(IExpression lhs, IExpression rhs)
+            : this(lhs, rhs, 0, 0, 0, 0)
+        {
+        }
+
         public override object Evaluate(IExpressionEnvironment env)
         {
             // Operator resolution happens lazily on the first evaluation if CheckTypes was never

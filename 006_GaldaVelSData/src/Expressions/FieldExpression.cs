@@ -37,6 +37,11 @@ namespace GaldaVel.SData.Expressions
             _strFieldName = name;
         }
 
+        public FieldExpression(string name)
+            : this(name, 0, 0, 0, 0)
+        {
+        }
+
         #region Event Dispatchers
 
         public override object Evaluate(IExpressionEnvironment env)

@@ -13,6 +13,11 @@ namespace GaldaVel.SData.Expressions
         {
         }
 
+        public GreaterThanExpression(IExpression lhs, IExpression rhs)
+            : this(lhs, rhs, 0, 0, 0, 0)
+        {
+        }
+
         protected override string OperatorName => "op_GreaterThan";
 
         protected override string FriendlyOperatorName => "'>'";

@@ -10,6 +10,7 @@ namespace GaldaVel.SData.Linq
 
     using GaldaVel.Reflection;
     using GaldaVel.SData.Expressions;
+    using Expression = System.Linq.Expressions.Expression;
 
     #endregion
 
@@ -52,7 +53,9 @@ namespace GaldaVel.SData.Linq
                 if( method.ReturnType == typeof(Expression))
                 {
                     ParameterInfo[] parameterInfos = method.GetParameters();
-                    if( parameterInfos.Length == 1 && typeof(IExpression).IsAssignableFrom(parameterInfos[0].ParameterType))
+                    // Convert(IExpression) itself is left out: under that key every node without
+                    // a handler of its own would find it again and recurse without end.
+                    if( parameterInfos.Length == 1 && typeof(IExpression).IsAssignableFrom(parameterInfos[0].ParameterType) && parameterInfos[0].ParameterType != typeof(IExpression))
                     {
                         _oTypeToDelegate[parameterInfos[0].ParameterType] = ConstructDelegate( method, parameterInfos[0].ParameterType );
                     }
