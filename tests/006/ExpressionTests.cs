@@ -39,6 +39,8 @@ namespace Tests.SData
             Assert.Equal("a.my field", field.FieldName);
             Assert.IsType<NotLikeExpression>(ExpressionLibrary.Parse("Name not like 'b%'"));
             Assert.IsType<BetweenExpression>(ExpressionLibrary.Parse("Qty between 1 and 5"));
+            Assert.IsType<AndExpression>(Assert.IsType<OrExpression>(ExpressionLibrary.Parse("a or b and c")).Rhs);
+            Assert.IsType<PlusExpression>(Assert.IsType<GreaterThanExpression>(ExpressionLibrary.Parse("a + b mul c gt d")).Lhs);
         }
 
         [Theory]
@@ -67,6 +69,7 @@ namespace Tests.SData
             Assert.Equal("it's", ExpressionLibrary.GetLiteralValue("'it''s'"));
             Assert.Equal(@"a\b", ExpressionLibrary.GetLiteralValue(@"'a\\b'"));
             Assert.Equal(3, ExpressionLibrary.GetLiteralValue("3"));
+            Assert.Equal(3.5, ExpressionLibrary.GetLiteralValue("3.5"));
             Assert.Null(ExpressionLibrary.GetLiteralValue("a"));
             Assert.Equal(true, ExpressionLibrary.GetLiteralValue("TRUE"));
         }
