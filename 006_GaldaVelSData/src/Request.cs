@@ -299,6 +299,16 @@ namespace GaldaVel.SData
                 }
                 throw;
             }
+            finally
+            {
+                // Once the operations or the diagnoses have read it, the response is closed, so
+                // its connection is free for the next request to the host; its status and headers
+                // stay readable.
+                if (WebResponse != null)
+                {
+                    WebResponse.Close();
+                }
+            }
         }
 
         /// <summary>

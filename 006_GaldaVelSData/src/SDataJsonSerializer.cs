@@ -643,7 +643,7 @@ namespace GaldaVel.SData
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {
-                var filteredSerializer = JSonDefaults.Clone(serializer);
+                var filteredSerializer = SDataJsonContractResolver.JSonDefaults.Clone(serializer);
                 // Removing this converter stops JObject.FromObject from calling WriteJson again
                 // without end.
                 filteredSerializer.Converters.Remove(this);

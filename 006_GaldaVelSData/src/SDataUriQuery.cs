@@ -361,9 +361,8 @@ namespace GaldaVel.SData
 
                 return null;
             }
-            // Setting null stores an empty string here instead of removing the key, and the getter
-            // reads "" back as null.
-            set { this[QueryArgNames.StartIndex] = value.ToString(); }
+            // Setting null removes the option.
+            set { this[QueryArgNames.StartIndex] = value?.ToString(); }
         }
 
         /// <summary>

@@ -311,7 +311,7 @@ namespace GaldaVel.SData.Schemas
 
             using (MemoryStream ms = new MemoryStream())
             {
-                GaldaVel.SData.Schemas.MediaSerializer.Serialize(ms, dictionary, MediaType.JSON);
+                MediaSerializer.Serialize(ms, dictionary, MediaType.JSON);
                 metadata = System.Text.Encoding.UTF8.GetString(ms.ToArray());
             }
 

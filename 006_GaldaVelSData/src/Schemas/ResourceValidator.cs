@@ -119,7 +119,7 @@ namespace GaldaVel.SData.Schemas
         /// <returns>True if the property is a relationship, otherwise false.</returns>
         protected bool IsRelationship(PropertyMetadata property)
         {
-            return property.DataType.Usage == TypeUsage.Complex || property.DataType.Usage == TypeUsage.Collection;
+            return property.DataType.Usage == TypeUsage.Object || property.DataType.Usage == TypeUsage.Collection;
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace GaldaVel.SData.Schemas
                     {
                         if (atta != (object)null)
                         {
-                            if (property.DataType.Usage == TypeUsage.Complex)
+                            if (property.DataType.Usage == TypeUsage.Object)
                             {
                                 // References are allowed for every child unless the relationship
                                 // is Child, so a child resource must always be sent in full, while

@@ -34,7 +34,7 @@ namespace GaldaVel.SData.Schemas
 
         private XmlSchemaSet _schemaSet;
 
-        private SchemaProcessor _schemaProcessor;
+        private SchemaProcessor.SchemaProcessor _schemaProcessor;
 
         /// <summary>
         /// Factory method to produce XSD contract processors specific to a named type - which uses information wrapped 
@@ -79,7 +79,7 @@ namespace GaldaVel.SData.Schemas
         public XmlSchemaContractProcessor(XmlSchemaSet schemaSet)
         {
             _schemaSet = schemaSet;
-            _schemaProcessor = new SchemaProcessor();
+            _schemaProcessor = new SchemaProcessor.SchemaProcessor();
             _schemaProcessor.Process(_schemaSet);
         }
 

@@ -419,7 +419,7 @@ namespace GaldaVel.SData.Schemas
         {
             foreach (var property in this.GetProperties())
             {
-                if (property.Relationship == PropertyRelationship.Composition)
+                if (((XmlSchemaPropertyMetadata)property).SchemaProperty.Relationship == SchemaProcessor.RelationshipType.Composition)
                 {
                     return true;
                 }
