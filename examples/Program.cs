@@ -14,6 +14,7 @@ namespace Examples
             { "diagnostics", DiagnosticsExample.Run },
             { "services", ServicesExample.Run },
             { "expressions", ExpressionsExample.Run },
+            { "sdata", SDataExample.Run },
         };
 
         public static int Main(string[] args)
