@@ -15,6 +15,7 @@ namespace Examples
             { "services", ServicesExample.Run },
             { "expressions", ExpressionsExample.Run },
             { "sdata", SDataExample.Run },
+            { "contracts", ContractsExample.Run },
         };
 
         public static int Main(string[] args)
