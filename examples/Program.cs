@@ -16,6 +16,7 @@ namespace Examples
             { "expressions", ExpressionsExample.Run },
             { "sdata", SDataExample.Run },
             { "contracts", ContractsExample.Run },
+            { "requests", RequestsExample.Run },
         };
 
         public static int Main(string[] args)
