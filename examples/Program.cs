@@ -17,6 +17,7 @@ namespace Examples
             { "sdata", SDataExample.Run },
             { "contracts", ContractsExample.Run },
             { "requests", RequestsExample.Run },
+            { "payments-model", PaymentsModelExample.Run },
         };
 
         public static int Main(string[] args)

@@ -2,7 +2,6 @@ using System;
 
 using System.Runtime.Serialization;
 using DotNetExtensions = System.Linq.Enumerable;
-using Sage.Common.Syndication;
 using GaldaVel;
 using GaldaVel.SData;
 using Sage.IntegratedPayments.Model;

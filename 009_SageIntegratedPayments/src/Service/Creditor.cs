@@ -2,7 +2,6 @@ using System;
 
 using System.Runtime.Serialization;
 using DotNetExtensions = System.Linq.Enumerable;
-using Sage.Common.Syndication;
 using GaldaVel;
 using GaldaVel.SData;
 using Sage.IntegratedPayments.Model;
@@ -69,12 +68,12 @@ namespace Sage.IntegratedPayments.Service
 			return HashExtensions.GetChecksum(this);
 		}
 
-		IPostalAddress Sage.IntegratedPayments.Model.ICreditor.RegisteredAddress
+		Sage.IntegratedPayments.Model.IPostalAddress Sage.IntegratedPayments.Model.ICreditor.RegisteredAddress
 		{
 			get { return RegisteredAddress; }
 		}
 
-		IBankAccount[] Sage.IntegratedPayments.Model.ICreditor.BankAccounts
+		Sage.IntegratedPayments.Model.IBankAccount[] Sage.IntegratedPayments.Model.ICreditor.BankAccounts
 		{
 			get { return BankAccounts; }
 		}

@@ -1,10 +1,9 @@
 using System;
 
 using System.Runtime.Serialization;
-using Sage.CompoundKeys;
-using Sage.Common.Syndication;
 using GaldaVel;
 using GaldaVel.SData;
+using Sage.IntegratedPayments.Model;
 using Sage.IntegratedPayments.Service.Model;
 
 namespace Sage.IntegratedPayments.Service

@@ -6,6 +6,7 @@ using Sage.IntegratedPayments.Model.Security.Hashing;
 using Sage.IntegratedPayments.Service;
 using Sage.IntegratedPayments.Service.Model;
 using Sage.IntegratedPayments.Model.Properties;
+using ICreditor = Sage.IntegratedPayments.Service.Model.ICreditor;
 
 namespace Sage.IntegratedPayments.Service
 {
@@ -211,6 +212,8 @@ namespace Sage.IntegratedPayments.Service
                 Updated = source.Updated,
                 Creditor = source.Creditor == null ? null : source.Creditor.ToContract(),
                 FxRate = source.FxRate,
+                FxDateApplied = source.FxDateApplied,
+                Type = source.Type,
                 AmountInBaseCurrency = source.AmountInBaseCurrency,
             };
 

@@ -1,8 +1,6 @@
 using System;
 
 using System.Runtime.Serialization;
-using Sage.CompoundKeys;
-using Sage.Common.Syndication;
 using GaldaVel;
 using GaldaVel.SData;
 using Sage.IntegratedPayments.Service.Model;

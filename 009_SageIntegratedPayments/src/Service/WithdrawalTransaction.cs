@@ -1,7 +1,6 @@
 using System;
 
 using System.Runtime.Serialization;
-using Sage.Common.Syndication;
 using GaldaVel;
 using GaldaVel.SData;
 using Sage.IntegratedPayments.Model;
