@@ -18,6 +18,7 @@ namespace Examples
             { "contracts", ContractsExample.Run },
             { "requests", RequestsExample.Run },
             { "payments-model", PaymentsModelExample.Run },
+            { "payments", PaymentsExample.Run },
         };
 
         public static int Main(string[] args)

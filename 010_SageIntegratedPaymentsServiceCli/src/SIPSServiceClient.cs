@@ -258,7 +258,7 @@ namespace Sage.IntegratedPayments.Service.Client
 			if (string.IsNullOrEmpty(AuthorizationHeader))
 				throw new ClassNotInitialisedException(Resources.EmptyAuthorizationHeader);
 
-			var creditorServiceQuery = uriBuilder.GetPath();
+			var creditorServiceQuery = new SDataUriBuilder(GetBaseUriWithDataset()).GetPath();
 			creditorServiceQuery.Append(Creditors);
 
 			// Every resource is given POST and the creditors URL before batching, because the
