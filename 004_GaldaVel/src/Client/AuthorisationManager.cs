@@ -151,12 +151,12 @@ namespace GaldaVel.Client
 
             // The Evidence passed to the CreateDomain method is used to set the permissions for the new AppDomain
             Evidence evidence = new Evidence(AppDomain.CurrentDomain.Evidence);
-            evidence.AddAssemblyEvidence(new ApplicationDirectory(Assembly.GetExecutingAssembly().FullName));
+            evidence.AddAssembly(new ApplicationDirectory(Assembly.GetExecutingAssembly().FullName));
 
             // The MyComputer zone is added only when the copied evidence has no zone.
-            if (evidence.GetHostEvidence<Zone>() == null)
+            if (!evidence.GetHostEnumerator().Cast<object>().OfType<Zone>().Any())
             {                
-                evidence.AddHostEvidence(new Zone(System.Security.SecurityZone.MyComputer));
+                evidence.AddHost(new Zone(System.Security.SecurityZone.MyComputer));
             }
 
             // Create a new AppDomain with a unique name (Guid) so that different instances of the library

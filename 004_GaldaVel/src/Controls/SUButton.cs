@@ -14,7 +14,7 @@ namespace GaldaVel.Controls
 	/// </summary>
 	public class SUButton : Button
 	{
-		private Framework.Controls.Common.Scheme._Button _scheme;
+		private Common.Scheme._Button _scheme;
 
 		public SUButton()
 		{

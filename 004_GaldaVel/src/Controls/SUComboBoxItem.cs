@@ -3,7 +3,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using GaldaVel.Common;
+using static GaldaVel.Controls.Common;
 
 namespace GaldaVel.Controls
 {

@@ -60,7 +60,7 @@ namespace GaldaVel.Controls
 		#endregion
 
 		#region Methods
-		internal void SetScheme (GaldaVel.Common.Scheme._CommandBar scheme)
+		internal void SetScheme (Common.Scheme._CommandBar scheme)
 		{
 			_scheme = scheme;
 

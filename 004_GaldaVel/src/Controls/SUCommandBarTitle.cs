@@ -44,7 +44,7 @@ namespace GaldaVel.Controls
 		private void ReflectParentStyleChange()
 		{
 			// A title outside any command bar takes the normal title look.
-			if (_parent == null || _parent.Type == SUCommandBar.CommandBarType.Normal)
+			if (_parent == null || _parent.Type == CommandBarType.Application)
 			{
 				SetScheme(Common.Scheme.CommandBarTitle);
 			}

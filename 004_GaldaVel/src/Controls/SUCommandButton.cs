@@ -3,7 +3,7 @@ namespace GaldaVel.Controls
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using GaldaVel.Common;
+    using static GaldaVel.Controls.Common;
 
     /// <summary>
     /// A command button laid out with the image at the top left and the caption and info line in a

@@ -301,8 +301,9 @@ namespace GaldaVel.Controls
                     if((m.WParam.ToInt32() & 0xff) == (int) Keys.Escape)
                     {
                         // Only the panel that contains the focused control hides. Escape ignores
-                        // CanAutoHide, and the panel's own BeforeHide can still refuse.
-                        IntPtr hWnd = NativeMethods.GetFocus();
+                        // CanAutoHide, and the panel's own BeforeHide can still refuse. A key
+                        // message goes to the window that has the focus.
+                        IntPtr hWnd = m.HWnd;
                         if(hWnd != IntPtr.Zero)
                         {
                             for(Control c = Control.FromHandle(hWnd); c != null; c = c.Parent)

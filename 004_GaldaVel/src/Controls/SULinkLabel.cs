@@ -9,7 +9,7 @@ namespace GaldaVel.Controls
 		private bool _hot;
 		private bool _selected;
 
-		private Framework.Controls.Common.Scheme._LinkLabel _scheme;
+		private Common.Scheme._LinkLabel _scheme;
 
 		public SULinkLabel()
 		{

@@ -6,7 +6,7 @@ namespace GaldaVel.Controls
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
     using BrightIdeasSoftware;
-    using GaldaVel.Common;
+    using static GaldaVel.Controls.Common;
     using OLVColumn = BrightIdeasSoftware.OLVColumn;
 
     /// <summary>

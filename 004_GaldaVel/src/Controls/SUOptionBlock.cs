@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using GaldaVel.Common;
+using static GaldaVel.Controls.Common;
 
 namespace GaldaVel.Controls
 {

@@ -83,7 +83,7 @@ namespace GaldaVel.Controls
         
         public void SetType(StatusType type)
         {
-            pnlLogo.InvokeAction(() => { pnlLogo.BackgroundImage = type == StatusType.Information ? Framework.Client.Properties.Resources.Information : Framework.Client.Properties.Resources.Warning; });
+            pnlLogo.InvokeAction(() => { pnlLogo.BackgroundImage = type == StatusType.Information ? GaldaVel.Client.Properties.Resources.Information : GaldaVel.Client.Properties.Resources.Warning; });
         }
 
         
