@@ -154,7 +154,11 @@ namespace GaldaVel.Client
             evidence.AddAssembly(new ApplicationDirectory(Assembly.GetExecutingAssembly().FullName));
 
             // The MyComputer zone is added only when the copied evidence has no zone.
-            if (!evidence.GetHostEnumerator().Cast<object>().OfType<Zone>().Any())
+            var hosts = evidence.GetHostEnumerator();
+            var hasZone = false;
+            while (hosts.MoveNext())
+                hasZone |= hosts.Current is Zone;
+            if (!hasZone)
             {                
                 evidence.AddHost(new Zone(System.Security.SecurityZone.MyComputer));
             }
