@@ -19,8 +19,10 @@ namespace Examples
             { "requests", RequestsExample.Run },
             { "payments-model", PaymentsModelExample.Run },
             { "payments", PaymentsExample.Run },
+            { "controls", ControlsExample.Run },
         };
 
+        [STAThread]
         public static int Main(string[] args)
         {
             Action<string[]> example;
