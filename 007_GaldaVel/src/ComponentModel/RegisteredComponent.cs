@@ -171,8 +171,9 @@ namespace GaldaVel.ComponentModel
 
         /// <summary>
         /// The file counts as up to date only when its last write time equals that of the first
-        /// component's library, exactly as Save stamped it. If the library is rebuilt, or the file
-        /// is empty, upToDate is false and the caller re-inspects the library.
+        /// component's library, as Save stamped it (to the millisecond: a file system may keep
+        /// finer times than a stamp can set). If the library is rebuilt, or the file is empty,
+        /// upToDate is false and the caller re-inspects the library.
         /// </summary>
         public static TComponent[] Load<TComponent>(String filename, out Boolean upToDate) where TComponent : IRegisteredComponent, new()
         {
@@ -195,7 +196,7 @@ namespace GaldaVel.ComponentModel
 
                 // Determine if the component file is up to date.
                 if (components != null && components.Length > 0)
-                    upToDate = (File.GetLastWriteTime(filename) == File.GetLastWriteTime(components[0].Location));
+                    upToDate = Math.Abs((File.GetLastWriteTime(filename) - File.GetLastWriteTime(components[0].Location)).TotalMilliseconds) < 1;
                 else upToDate = false;
             
                 return components;
