@@ -20,6 +20,11 @@ namespace Examples
             { "payments-model", PaymentsModelExample.Run },
             { "payments", PaymentsExample.Run },
             { "controls", ControlsExample.Run },
+            { "items", ItemsExample.Run },
+            { "resolve", ResolveExample.Run },
+            { "functions", FunctionsExample.Run },
+            { "plugins", PluginsExample.Run },
+            { "signin", SignInExample.Run },
         };
 
         [STAThread]

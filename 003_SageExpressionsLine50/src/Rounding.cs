@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using Sage.Intergration.SagePay.Payments;
+using GaldaVel.SData.Expressions;
 
 namespace Sage.Expressions.Line50
 {
