@@ -37,6 +37,16 @@ namespace Tests.Client
             while (watch.ElapsedMilliseconds < milliseconds);
         }
 
+        private static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
         private static SUForm Form()
         {
             var form = new SUForm { ClientSize = new Size(800, 700) };
@@ -152,6 +162,21 @@ namespace Tests.Client
                 combo.Add(Tuple.Create("Shown", "val"));
                 combo.SetSelectedIndex(3);
                 Assert.Equal("val", selected.Text);
+
+                Click(combo.Controls.OfType<SUImageButton>().Single());
+                Pump(100);
+                var popup = Field<ToolStripDropDown>(combo, "_popup");
+                Assert.True(popup.Visible);
+                Click(Field<FlowLayoutPanel>(combo, "_flwItems").Controls[2]);
+                Pump(100);
+                Assert.Equal("Blue", selected.Text);
+                Assert.Equal(2, selected.Index);
+                Assert.False(popup.Visible);
+
+                object dropped = null;
+                drop.DropDownClick += (s, e) => dropped = s;
+                Click(drop.Controls.OfType<SUImageButton>().Single());
+                Assert.Same(drop, dropped);
             }
         }
 
@@ -191,7 +216,7 @@ namespace Tests.Client
 
                 string clicked = null;
                 list.OptionClicked += (s, e) => clicked = e.Option.Text;
-                blocks[1].GetType().GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(blocks[1], new object[] { EventArgs.Empty });
+                Click(blocks[1]);
                 Assert.Equal("Payments", clicked);
                 list.Items.Remove(blocks[1]);
                 Assert.Equal(2, list.Controls.Count);
