@@ -72,6 +72,10 @@ namespace Tests.SData
             var filter = SDataQuery.And(SDataQuery.Eq("a", 1), SDataQuery.Gt("b.c", 2));
             Assert.Equal(new[] { "a", "b.c" }, filter.GetFieldNames().ToArray());
             Assert.Equal("Name eq 'Bob'", SDataQuery.Eq("Name", "Bob").ToString());
+            Assert.Equal("(a eq 1 or b eq 2) and c eq 3", SDataQuery.And(SDataQuery.Or(SDataQuery.Eq("a", 1), SDataQuery.Eq("b", 2)), SDataQuery.Eq("c", 3)).ToString());
+            Assert.Equal("not (a eq 1)", SDataQuery.Not(SDataQuery.Eq("a", 1)).ToString());
+            Assert.Equal("Code in ('A', 'B')", SDataQuery.In("Code", "A", "B").ToString());
+            Assert.Equal("a ne 1 and b le 2.5", SDataQuery.And(SDataQuery.Neq("a", 1), SDataQuery.Le("b", 2.5)).ToString());
 
             var parameters = new SDataUriQuery("http://h/a?where=a%20eq%201&count=20").ToQueryParameters();
             Assert.Equal(new[] { "a" }, parameters.Query.GetFieldNames().ToArray());
