@@ -20,7 +20,8 @@ namespace Tests.SData
         public RequestTests()
         {
             _server.Store.Load(@"{""/sdata/app/-/accounts"": [
-                {""$key"":""A1"",""Name"":""Acme"",""Balance"":12.5}, {""$key"":""A2"",""Name"":""Bolt"",""Balance"":1}, {""$key"":""A3"",""Name"":""Crest"",""Balance"":3}]}");
+                {""$key"":""A1"",""Name"":""Acme"",""Balance"":12.5}, {""$key"":""A2"",""Name"":""Bolt"",""Balance"":1}, {""$key"":""A3"",""Name"":""Crest"",""Balance"":3}],
+                ""/sdata/app/-/accounts/$syncDigest"": {""$origin"":""http://h/sdata"",""$entries"":[{""$endPoint"":""http://h/sdata"",""$tick"":5,""$stamp"":""2024-01-01T00:00:00Z""}]}}");
             _server.Start();
         }
 
@@ -68,6 +69,15 @@ namespace Tests.SData
             var batch = new SDataObjectCollection<Account>(new[] { new SDataObjectT<Account>(new Account { Name = "E" }), new SDataObjectT<Account>(new Account { Name = "F" }) });
             Assert.Equal(2, Send("accounts/$batch", new PostObjectsOperation<SDataObjectCollection<Account>, Account>(batch)).Response.Resources.Count);
             Assert.Equal(5, Send("accounts", new GetObjectsOperation<Account>()).Response.Resources.Count);
+        }
+
+        [Fact]
+        public void DigestsAndTextAreRead()
+        {
+            var digest = Send("accounts/$syncDigest", new GetDigestOperation()).Response;
+            Assert.Equal("http://h/sdata", digest.Origin);
+            Assert.Equal(5, digest.Entries.Single().Tick);
+            Assert.Contains("\"Acme\"", Send("accounts('A1')", new GetTextOperation()).Response);
         }
 
         [Fact]
