@@ -33,7 +33,7 @@ namespace GaldaVel.SData.Expressions
             get { return _strMethodName; }
         }
 
-        public IExpression Target
+        private IExpression Target
         {
             get { return Children[0]; }
         }
