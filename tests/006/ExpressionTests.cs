@@ -8,7 +8,7 @@ namespace Tests.SData
 {
     public class ExpressionTests
     {
-        private static readonly FieldEnvironment Env = new FieldEnvironment().Add("Qty", 5).Add("Price", 2.5).Add("Name", "Bob");
+        private static readonly FieldEnvironment Env = new FieldEnvironment().Add("Qty", 5).Add("Price", 2.5).Add("Name", "Bob").Add("Fragile", true);
 
         private static object Eval(string text)
         {
@@ -88,6 +88,8 @@ namespace Tests.SData
             Assert.Equal(-5, Eval("-Qty"));
             Assert.Equal(2, Eval("7 div 3"));
             Assert.Equal(3.5, Eval("Qty + 1 - Price"));
+            Assert.Equal(true, Eval("Fragile eq true"));
+            Assert.Equal(false, Eval("Fragile ne true"));
         }
 
         [Fact]
@@ -121,6 +123,7 @@ namespace Tests.SData
         [InlineData("a in (1, 2) or b not in ('x')")]
         [InlineData("a between 1 and 2")]
         [InlineData("a lt 1 or a le 2 or a ge 3 or a ne 4")]
+        [InlineData("Total div 4 gt Qty mod 3")]
         public void PrintedTreesParseBackToTheSameText(string text)
         {
             Assert.Equal(text, ExpressionLibrary.Parse(text).ToString());

@@ -84,7 +84,7 @@ namespace GaldaVel.SData.Expressions
 
         public override string ToString()
         {
-            return this.Lhs.ToString() + " / " + this.Rhs.ToString();
+            return this.Lhs.ToString() + " div " + this.Rhs.ToString();
         }
     }
 }

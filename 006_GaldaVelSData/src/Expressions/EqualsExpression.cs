@@ -54,8 +54,7 @@ namespace GaldaVel.SData.Expressions
 
         public static bool DefPrimitiveOperator(object lhs, object rhs)
         {
-            // Reference comparison: boxed values with equal contents compare unequal.
-            return lhs == rhs;
+            return Equals(lhs, rhs);
         }
 
         public static bool PrimitiveOperator(int lhs, int rhs)

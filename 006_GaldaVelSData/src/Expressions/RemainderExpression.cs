@@ -142,7 +142,7 @@ namespace GaldaVel.SData.Expressions
 		public override string ToString()
 		{
 			// The operands are rendered with no added brackets.
-			return this.Lhs.ToString() + " % " + this.Rhs.ToString();
+			return this.Lhs.ToString() + " mod " + this.Rhs.ToString();
 		}
 
 		#endregion Overridden Expression methods
