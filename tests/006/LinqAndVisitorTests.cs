@@ -13,11 +13,13 @@ namespace Tests.SData
         public string Name { get; set; }
 
         public int Age { get; set; }
+
+        public decimal Balance { get; set; }
     }
 
     public class LinqAndVisitorTests
     {
-        private static readonly Person[] People = { new Person { Name = "Bob", Age = 25 }, new Person { Name = "Ann", Age = 40 } };
+        private static readonly Person[] People = { new Person { Name = "Bob", Age = 30, Balance = 12.5m }, new Person { Name = "Ann", Age = 40, Balance = 20m } };
 
         private static string[] Filter(string text)
         {
@@ -32,8 +34,16 @@ namespace Tests.SData
         {
             Assert.Equal(new[] { "Ann" }, Filter("Age gt 30"));
             Assert.Equal(new[] { "Bob" }, Filter("Name like 'bo%'"));
-            Assert.Equal(new[] { "Bob" }, Filter("Age in (25, 26)"));
+            Assert.Equal(new[] { "Bob" }, Filter("Age in (30, 31)"));
             Assert.Equal(new[] { "Bob" }, Filter("Age le 30 and Name ne 'Ann'"));
+        }
+
+        [Fact]
+        public void NumbersMeetPropertiesOfOtherNumericTypes()
+        {
+            Assert.Equal(new[] { "Bob", "Ann" }, Filter("Balance gt 10"));
+            Assert.Equal(new[] { "Bob" }, Filter("Balance le 12.5"));
+            Assert.Equal(new[] { "Bob" }, Filter("Age lt 30.5"));
         }
 
         [Fact]

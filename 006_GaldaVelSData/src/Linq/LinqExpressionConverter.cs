@@ -3,6 +3,7 @@ namespace GaldaVel.SData.Linq
     #region Usings
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Linq.Expressions;
     using System.Reflection;
@@ -33,6 +34,10 @@ namespace GaldaVel.SData.Linq
         private const int FormattedGuidLength = 36;
 
         private static Dictionary<Type, ConvertExpressionDelegate> _oTypeToDelegate;
+        /// <summary>
+        /// The numeric types in the order in which C# widens them; see EnsureNumericCompatible.
+        /// </summary>
+        private static readonly Type[] _oNumericTypes = { typeof(sbyte), typeof(byte), typeof(short), typeof(ushort), typeof(int), typeof(uint), typeof(long), typeof(ulong), typeof(float), typeof(double), typeof(decimal) };
 
         private Type _oTargetType;
         private ParameterExpression _oParamExpression;
@@ -217,6 +222,11 @@ namespace GaldaVel.SData.Linq
         {
             // Only one adjustment is applied: the first helper that succeeds ends the chain, so a
             // nullable enum is made nullable and is never parsed as an enum.
+            if( EnsureNumericCompatible( ref lhs, ref rhs ))
+            {
+                return true;
+            }
+
             if( EnsureNullableCompatible( ref lhs, ref rhs )) 
             {
                 return true;
@@ -233,6 +243,40 @@ namespace GaldaVel.SData.Linq
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Brings a numeric property and a numeric constant of another type to one type, as C# promotes
+        /// them: the wider of the two and at least int, decimal before all; the property keeps its nullable form.
+        /// </summary>
+        /// <param name="lhs">The LHS.</param>
+        /// <param name="rhs">The RHS.</param>
+        /// <returns>True if either side was converted.</returns>
+        public static bool EnsureNumericCompatible( ref Expression lhs, ref Expression rhs )
+        {
+            MemberExpression oLhsMember = lhs as MemberExpression;
+            ConstantExpression oRhsMember = rhs as ConstantExpression;
+            if( oLhsMember == null || oRhsMember == null || oRhsMember.Value == null )
+            {
+                return false;
+            }
+
+            Type oMemberType = Nullable.GetUnderlyingType( lhs.Type ) ?? lhs.Type;
+            int iMember = Array.IndexOf( _oNumericTypes, oMemberType );
+            int iValue = Array.IndexOf( _oNumericTypes, oRhsMember.Value.GetType() );
+            if( iMember < 0 || iValue < 0 || iMember == iValue )
+            {
+                return false;
+            }
+
+            Type oCommonType = _oNumericTypes[Math.Max( Math.Max( iMember, iValue ), Array.IndexOf( _oNumericTypes, typeof(int) ))];
+            if( oCommonType != oMemberType )
+            {
+                lhs = Expression.Convert( lhs, lhs.Type == oMemberType ? oCommonType : typeof(Nullable<>).MakeGenericType( oCommonType ));
+            }
+
+            rhs = Expression.Constant( System.Convert.ChangeType( oRhsMember.Value, oCommonType, CultureInfo.InvariantCulture ), lhs.Type );
+            return true;
         }
 
         /// <summary>
