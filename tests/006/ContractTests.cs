@@ -141,6 +141,12 @@ namespace Tests.SData
 
             var missing = new ResourceValidator(processor).Validate(new JObjectPropertyAccessor(), new ResourceValidatorContext(RequestVerb.POST, JObject.Parse(@"{""balance"":1}"), type)).Result;
             Assert.Contains(missing, d => d.Message.Contains("name"));
+
+            var fromXsd = FromXsd(AccountsXsd().Replace("<xs:element name=\"name\" ", "<xs:element name=\"name\" sme:maxLength=\"5\" "));
+            var xsdType = fromXsd.GetRootCollectionType("accounts");
+            Assert.Empty(new ResourceValidator(fromXsd).Validate(new JObjectPropertyAccessor(), new ResourceValidatorContext(RequestVerb.POST, JObject.Parse(@"{""name"":""Ann"",""balance"":1}"), xsdType)).Result);
+            var tooLong = new ResourceValidator(fromXsd).Validate(new JObjectPropertyAccessor(), new ResourceValidatorContext(RequestVerb.POST, JObject.Parse(@"{""name"":""TooLongName""}"), xsdType)).Result;
+            Assert.Contains("name", Assert.Single(tooLong).Message);
         }
     }
 }

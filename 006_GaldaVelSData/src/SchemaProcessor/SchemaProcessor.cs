@@ -175,7 +175,7 @@ namespace GaldaVel.SData.SchemaProcessor
             property.CanSort = GetFlag(element, "canSort");
             property.Unsupported = GetFlag(element, "unsupported");
             property.IsMandatory = GetFlag(element, "isMandatory");
-            property.AllowHistorical = GetFlag(element, "allowHistorical");
+            property.AllowHistorical = !String.Equals(GetAttribute(element, "allowHistorical"), "false", StringComparison.OrdinalIgnoreCase);
             property.DateOnly = GetFlag(element, "dateOnly");
             property.TotalDigits = GetNumber<int>(element, "totalDigits") ?? 0;
             property.FractionDigits = GetNumber<int>(element, "fractionDigits") ?? 0;
