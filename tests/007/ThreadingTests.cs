@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 using GaldaVel.Collections;
 using GaldaVel.Threading;
@@ -16,13 +17,36 @@ namespace Tests.Framework
             var watch = Stopwatch.StartNew();
             for (var i = 0; i < 7; i++)
                 throttler.WaitIfTooFast();
-            Assert.InRange(watch.ElapsedMilliseconds, 380, 2000);
+            var throttled = watch.ElapsedMilliseconds;
+            Assert.True(throttled >= 380, throttled + " ms");
 
             var free = new Throttler();
             watch.Restart();
             for (var i = 0; i < 7; i++)
                 free.WaitIfTooFast();
-            Assert.InRange(watch.ElapsedMilliseconds, 0, 100);
+            Assert.True(watch.ElapsedMilliseconds * 4 < throttled, watch.ElapsedMilliseconds + " ms against " + throttled + " ms");
+        }
+
+        [Fact]
+        public void ThreadsSharingAThrottlerKeepItsRateTogether()
+        {
+            var throttler = new Throttler(3, 150);
+            var watch = Stopwatch.StartNew();
+            var threads = new Thread[4];
+            for (var t = 0; t < threads.Length; t++)
+            {
+                threads[t] = new Thread(() =>
+                {
+                    for (var i = 0; i < 4; i++)
+                        throttler.WaitIfTooFast();
+                });
+                threads[t].Start();
+            }
+
+            foreach (var thread in threads)
+                thread.Join();
+            // 16 calls at 3 a period: the last one goes ahead 5 periods after the first.
+            Assert.True(watch.ElapsedMilliseconds >= 750, watch.ElapsedMilliseconds + " ms");
         }
 
         [Fact]

@@ -41,31 +41,35 @@ namespace GaldaVel.Threading
 			// A limit of zero means unlimited, and in that case no time queue exists.
 			if (_maxPerPeriod == 0) return;
 
-			DateTime now = DateTime.UtcNow;
-			//if we are trying to make more calls than is allowed
-			if (_times.Count >= _maxPerPeriod)
+			// Held across the check, the wait and the enqueue, so calls from all threads together keep the rate.
+			lock (_sync)
 			{
-				TimeSpan waitDuration = TimeSpan.Zero;
-				DateTime oldestCallTime;
-
-				//oldest call time
-				if (_times.TryPeek(out oldestCallTime))
+				DateTime now = DateTime.UtcNow;
+				//if we are trying to make more calls than is allowed
+				if (_times.Count >= _maxPerPeriod)
 				{
-					//when the next call is allowed
-					DateTime nextAllowedCallTime = oldestCallTime.AddMilliseconds(_periodMilliseconds + _tolleranceMilliseconds);
-					//if we need to wait before calling
-					if (nextAllowedCallTime > now)
-						waitDuration = nextAllowedCallTime - now;
+					TimeSpan waitDuration = TimeSpan.Zero;
+					DateTime oldestCallTime;
+
+					//oldest call time
+					if (_times.TryPeek(out oldestCallTime))
+					{
+						//when the next call is allowed
+						DateTime nextAllowedCallTime = oldestCallTime.AddMilliseconds(_periodMilliseconds + _tolleranceMilliseconds);
+						//if we need to wait before calling
+						if (nextAllowedCallTime > now)
+							waitDuration = nextAllowedCallTime - now;
+					}
+					else	//if there are no calls recorded yet
+						waitDuration = new TimeSpan(0, 0, 0, 0, _periodMilliseconds);
+
+					if (waitDuration > TimeSpan.Zero)
+						Thread.Sleep(waitDuration);
 				}
-				else	//if there are no calls recorded yet
-					waitDuration = new TimeSpan(0, 0, 0, 0, _periodMilliseconds);
 
-				if (waitDuration > TimeSpan.Zero)
-					Thread.Sleep(waitDuration);
+				// The time is taken after any sleep, so it records when the call actually went ahead.
+				_times.Enqueue(DateTime.UtcNow);
 			}
-
-			// The time is taken after any sleep, so it records when the call actually went ahead.
-			_times.Enqueue(DateTime.UtcNow);
 		}
 
 		/// <summary>
@@ -73,7 +77,6 @@ namespace GaldaVel.Threading
 		/// </summary>
 		public void ResizeRate(int maxPerPeriod, int periodMilliseconds)
 		{
-			// The lock covers only resizing; WaitIfTooFast does not take it.
 			lock (_sync)
 			{
 				_maxPerPeriod = maxPerPeriod;
