@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using GaldaVel.Diagnostics;
 using Xunit;
@@ -21,6 +22,16 @@ namespace Tests.Diagnostics
                 Assert.True(new StreamValidator(null, null).Validate(stream).IsValid);
                 Assert.Equal(1, new StreamValidator(null, null) { Writable = true }.Validate(stream).Count);
             }
+        }
+
+        [Fact]
+        public void GenericTypeNamesReadAsAssemblyQualifiedNames()
+        {
+            var validation = new ValidationBlock();
+            Assert.True(validation.IsAssemblyQualifiedName("t", typeof(List<int>).AssemblyQualifiedName, false));
+            Assert.True(validation.IsAssemblyQualifiedName("t", typeof(Dictionary<string, int>).FullName, false));
+            Assert.False(validation.IsAssemblyQualifiedName("t", "Not A Type, mscorlib", false));
+            Assert.Single(validation.Results);
         }
 
         [Fact]

@@ -25,11 +25,6 @@ namespace GaldaVel.Diagnostics
             get { return _results.AsReadOnly(); }
         }
 
-        public bool IsValid
-        {
-            get { return _results.Count == 0; }
-        }
-
         /// <summary>
         /// Copies the results of <paramref name="source"/> into <paramref name="target"/>.
         /// </summary>
@@ -64,7 +59,8 @@ namespace GaldaVel.Diagnostics
 
         /// <summary>
         /// <paramref name="value"/> must read as a type name, with or without its assembly
-        /// (<c>Namespace.Type</c> or <c>Namespace.Type, Assembly</c>); nothing is loaded.
+        /// (<c>Namespace.Type</c> or <c>Namespace.Type, Assembly</c>), a generic type's bracketed
+        /// arguments aside; nothing is loaded.
         /// </summary>
         public bool IsAssemblyQualifiedName(string arg, string value, bool allowNull)
         {
@@ -75,7 +71,8 @@ namespace GaldaVel.Diagnostics
 
             var split = FindAssemblySeparator(value);
             var typeName = (split < 0 ? value : value.Substring(0, split)).Trim();
-            var valid = typeName.Length > 0 && typeName.IndexOfAny(new[] { ' ', '\t', ',' }) < 0;
+            var outerName = typeName.Split('[')[0];
+            var valid = outerName.Length > 0 && outerName.IndexOfAny(new[] { ' ', '\t', ',' }) < 0;
             if (valid && split >= 0)
             {
                 try
