@@ -11,8 +11,8 @@ namespace Stubs.SData
 {
     /// <summary>
     /// Collections of resources in insertion order, found by <c>$key</c> or <c>$uuid</c>, and single documents.
-    /// Every write keeps the body's <c>$uuid</c>, <c>$key</c> and <c>$updated</c> (else the stored ones, else new
-    /// ones) and sets a new <c>$etag</c>.
+    /// Every write keeps the body's <c>$uuid</c> and <c>$key</c> (else the stored ones, else new ones) and its
+    /// <c>$updated</c> (else its <c>Updated</c>, else the write time), and sets a new <c>$etag</c>.
     /// </summary>
     public class ResourceStore
     {
@@ -179,7 +179,7 @@ namespace Stubs.SData
             var uuid = (string)item["$uuid"] ?? (existing == null ? null : (string)existing["$uuid"]) ?? Guid.NewGuid().ToString("D");
             item["$uuid"] = uuid;
             item["$key"] = (string)item["$key"] ?? (existing == null ? null : (string)existing["$key"]) ?? uuid;
-            item["$updated"] = (string)item["$updated"] ?? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+            item["$updated"] = (string)item["$updated"] ?? (string)item["Updated"] ?? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
             item["$etag"] = Guid.NewGuid().ToString("N");
             if (baseUrl != null)
                 item["$url"] = baseUrl + Normalize(collection) + "('" + item["$key"] + "')";

@@ -146,6 +146,7 @@ namespace Tests.ServiceClient
             DateTime watermark;
             Assert.Equal(2, client.GetFundingPaymentTransactionReports(CancellationToken.None, DateTime.MinValue, out watermark).Count());
             Assert.Equal(new DateTime(2024, 1, 1), watermark.ToUniversalTime().Date);
+            Assert.Equal(new[] { "R2" }, client.GetFundingPaymentTransactionReports(CancellationToken.None, new DateTime(2024, 1, 15, 0, 0, 0, DateTimeKind.Utc), out watermark).Select(r => r.Reference));
         }
 
         [Fact]
