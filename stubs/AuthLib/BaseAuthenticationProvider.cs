@@ -1,5 +1,6 @@
 // Stand-in for AuthLib's authentication provider: a plain stand-in of a sign-in service, which lets 011's
-// provider run. It calls no network and asks no user: it hands out a new token and keeps it until Clear.
+// provider run. It calls no network and asks no user: it reads the client id and scope, refuses a blank one,
+// and hands out a new token that it keeps until Clear.
 using System;
 
 namespace AuthLib
@@ -27,9 +28,12 @@ namespace AuthLib
 
         /// <summary>
         /// The session's token: a new one on the first call, the same one on later calls until <see cref="Clear"/>.
+        /// The subclass's client id and scope are read on every call; a blank one is refused.
         /// </summary>
         public string Authorise()
         {
+            if (string.IsNullOrWhiteSpace(ClientID) || string.IsNullOrWhiteSpace(Scope))
+                throw new InvalidOperationException("A client id and a scope are needed to sign in.");
             if (_token == null)
                 _token = Guid.NewGuid().ToString("N");
             return _token;
