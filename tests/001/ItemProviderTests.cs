@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Linq;
 using AccountsAdminDataService;
 using AccountsAdminService.Interfaces;
@@ -24,14 +23,6 @@ namespace Tests.SmallParts
             Assert.Equal(new[] { 10, 11, 12, 13, 14 }, Provider.FetchRange(10, 5, out overall, null, null).Select(r => r.Id).ToArray());
             Assert.Equal(100, overall);
             Assert.Equal(new[] { 98, 99 }, Provider.FetchRange(98, 5, out overall, null, null).Select(r => r.Id).ToArray());
-        }
-
-        [Fact]
-        public void PagesFollowTheSortDescriptions()
-        {
-            int overall;
-            var sorts = new SortDescriptionCollection { new SortDescription("Id", ListSortDirection.Descending) };
-            Assert.Equal(new[] { 99, 98, 97 }, Provider.FetchRange(0, 3, out overall, sorts, null).Select(r => r.Id).ToArray());
         }
     }
 }

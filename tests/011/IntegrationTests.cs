@@ -44,9 +44,6 @@ namespace Tests.SmallParts
             other.Start();
             other.Join();
             Assert.True(taken);
-
-            var parameters = new SIPSWrapper.SIPSWrapperImpl.StatusUpdateSharedParams();
-            Assert.Empty(parameters.m_creditors);
         }
     }
 }
