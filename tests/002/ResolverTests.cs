@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using Sage.EvtaTra;
 using Xunit;
 
@@ -11,8 +14,18 @@ namespace Tests.SmallParts
         {
             Assert.Same(typeof(object).Assembly, LoadedAssemblyResolver.Resolve(null, new ResolveEventArgs(typeof(object).Assembly.FullName)));
             Assert.Null(LoadedAssemblyResolver.Resolve(null, new ResolveEventArgs("mscorlib")));
+
+            var built = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("ResolverProbe"), AssemblyBuilderAccess.Run);
+            Assert.Throws<FileNotFoundException>(() => Assembly.Load(built.FullName));
             AppDomain.CurrentDomain.AssemblyResolve += LoadedAssemblyResolver.Resolve;
-            AppDomain.CurrentDomain.AssemblyResolve -= LoadedAssemblyResolver.Resolve;
+            try
+            {
+                Assert.Same(built, Assembly.Load(built.FullName));
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.AssemblyResolve -= LoadedAssemblyResolver.Resolve;
+            }
         }
     }
 }
