@@ -4,6 +4,8 @@ using System.Net;
 using System.Threading;
 using GaldaVel.Client;
 using GaldaVel.SData;
+using Stubs.SData;
+using Tests.SData;
 using Xunit;
 
 namespace Tests.Client
@@ -42,23 +44,32 @@ namespace Tests.Client
 
     public class LookupJob : WebJob<Service, string>
     {
-        private readonly HttpStatusCode _status;
+        private readonly string _key;
 
-        public LookupJob(HttpStatusCode status) : base(new Service { Uri = new Uri("http://127.0.0.1/sdata") })
+        public LookupJob(Uri uri, string key) : base(new Service { Uri = uri })
         {
-            _status = status;
+            _key = key;
         }
 
         protected override Request OnCreateRequest()
         {
-            var operation = new GetObjectOperation<object> { StatusCode = _status };
-            return new RequestT<GetObjectOperation<object>>(Service.Uri, operation);
+            return new RequestT<GetObjectOperation<Account>>(new Uri(Service.Uri, "accounts('" + _key + "')"), new GetObjectOperation<Account>()) { AuthorizationHeader = "Bearer t" };
         }
 
         protected override string OnRun()
         {
-            ThrowIfFailed((RequestT<GetObjectOperation<object>>)OnCreateRequest());
-            return "found";
+            var request = (RequestT<GetObjectOperation<Account>>)OnCreateRequest();
+            try
+            {
+                request.SendAsync().Wait();
+            }
+            catch (AggregateException)
+            {
+                // A failed status is read from the request below.
+            }
+
+            ThrowIfFailed(request);
+            return request.Operation.Response.Payload.Name;
         }
     }
 
@@ -106,17 +117,26 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void WebJobsTurnAFailedStatusIntoDiagnoses()
+        public void WebJobsSendTheirRequestAndTurnAFailureIntoDiagnoses()
         {
-            var missing = new LookupJob(HttpStatusCode.NotFound);
-            missing.RunAsync().Wait();
-            Assert.Equal(HttpStatusCode.NotFound, Assert.IsType<DiagnosesException>(missing.Exception).HttpStatusCode);
-            Assert.Null(missing.Diagnoses);
+            using (var server = new SDataServer())
+            {
+                server.Store.Load(@"{""/sdata/app/-/accounts"": [ {""$key"":""A1"",""Name"":""Acme""} ]}");
+                server.Start();
+                var uri = new Uri(server.BaseUri + "sdata/app/-/");
 
-            var found = new LookupJob(HttpStatusCode.OK);
-            found.RunAsync().Wait();
-            Assert.Null(found.Exception);
-            Assert.Equal("found", found.Response);
+                var found = new LookupJob(uri, "A1");
+                found.RunAsync().Wait();
+                Assert.Null(found.Exception);
+                Assert.Equal("Acme", found.Response);
+
+                var missing = new LookupJob(uri, "ZZ");
+                missing.RunAsync().Wait();
+                var diagnoses = Assert.IsType<DiagnosesException>(missing.Exception);
+                Assert.Equal(HttpStatusCode.NotFound, diagnoses.HttpStatusCode);
+                Assert.Contains("ZZ", diagnoses.Diagnoses[0].Message);
+                Assert.Same(missing.Diagnoses, diagnoses.Diagnoses);
+            }
         }
     }
 }
