@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using GaldaVel.Collections;
@@ -32,19 +33,9 @@ namespace Tests.Framework
         {
             var throttler = new Throttler(3, 150);
             var watch = Stopwatch.StartNew();
-            var threads = new Thread[4];
-            for (var t = 0; t < threads.Length; t++)
-            {
-                threads[t] = new Thread(() =>
-                {
-                    for (var i = 0; i < 4; i++)
-                        throttler.WaitIfTooFast();
-                });
-                threads[t].Start();
-            }
-
-            foreach (var thread in threads)
-                thread.Join();
+            var threads = Enumerable.Range(0, 4).Select(t => new Thread(() => { for (var i = 0; i < 4; i++) throttler.WaitIfTooFast(); })).ToList();
+            threads.ForEach(thread => thread.Start());
+            threads.ForEach(thread => thread.Join());
             // 16 calls at 3 a period: the last one goes ahead 5 periods after the first.
             Assert.True(watch.ElapsedMilliseconds >= 750, watch.ElapsedMilliseconds + " ms");
         }
