@@ -7,13 +7,17 @@ using GaldaVel.SData.Expressions;
 namespace Examples
 {
     /// <summary>
-    /// The host's part for the expression examples: an environment of named fields and no functions.
+    /// The host's part for the expression examples and tests: an environment of named fields and no functions.
     /// </summary>
     public class ExampleEnvironment : IExpressionEnvironment, IDataFields, IFunctions
     {
         private readonly Dictionary<string, IDataField> _fields = new Dictionary<string, IDataField>(StringComparer.OrdinalIgnoreCase);
 
-        public void Set(string name, object value) { _fields[name] = new Field { Name = name, Value = value, Type = value.GetType() }; }
+        public ExampleEnvironment Set(string name, object value)
+        {
+            _fields[name] = new Field { Name = name, Value = value, Type = value.GetType() };
+            return this;
+        }
 
         public bool Any() { return _fields.Count > 0; }
 

@@ -1,21 +1,21 @@
 using System;
 using System.IO;
 using System.Linq;
+using Examples;
 using Sage.Expressions.Line50;
 using Sage.Intergration.SagePay.Payments;
-using Tests.SData;
 using Xunit;
 
 namespace Tests.SmallParts
 {
     public class FunctionTests
     {
-        private static FieldEnvironment Ledger()
+        private static ExampleEnvironment Ledger()
         {
-            var env = new FieldEnvironment().Add("COMPANY.FINANCIAL_YEAR", 2023).Add("COMPANY.START_MONTH", 10)
-                .Add("NOMINAL_LEDGER.BALANCE_BF", 100.0).Add("NOMINAL_LEDGER.BALANCE_FUTURE", 5.0);
+            var env = new ExampleEnvironment().Set("COMPANY.FINANCIAL_YEAR", 2023).Set("COMPANY.START_MONTH", 10)
+                .Set("NOMINAL_LEDGER.BALANCE_BF", 100.0).Set("NOMINAL_LEDGER.BALANCE_FUTURE", 5.0);
             for (var i = 1; i <= 12; i++)
-                env.Add("NOMINAL_LEDGER.BALANCE_MTH" + i, (double)i).Add("NOMINAL_LEDGER.BUDGET_MTH" + i, 10.0 * i);
+                env.Set("NOMINAL_LEDGER.BALANCE_MTH" + i, (double)i).Set("NOMINAL_LEDGER.BUDGET_MTH" + i, 10.0 * i);
             return env;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Examples;
 using GaldaVel.SData.Expressions;
 using Xunit;
 
@@ -8,7 +9,7 @@ namespace Tests.SData
 {
     public class ExpressionTests
     {
-        private static readonly FieldEnvironment Env = new FieldEnvironment().Add("Qty", 5).Add("Price", 2.5).Add("Name", "Bob").Add("Fragile", true);
+        private static readonly ExampleEnvironment Env = new ExampleEnvironment().Set("Qty", 5).Set("Price", 2.5).Set("Name", "Bob").Set("Fragile", true);
 
         private static object Eval(string text)
         {
