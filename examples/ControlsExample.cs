@@ -14,7 +14,7 @@ namespace Examples
     {
         public static void Run(string[] args)
         {
-            var form = new SUForm { Text = "Controls", ClientSize = new Size(800, 700) };
+            var form = new SUForm { Text = "Controls", ClientSize = new Size(800, 822) };
             var bar = new SUCommandBar { Dock = DockStyle.Top, Height = 40 };
             bar.Controls.Add(new SUCommandBarTitle { Text = "Accounts", Location = new Point(10, 8), AutoSize = true });
             bar.Controls.Add(new SUCommandBarLinkLabel { Text = "Refresh", Location = new Point(700, 12), AutoSize = true });
@@ -32,21 +32,21 @@ namespace Examples
             var info = new SUInfoBlock { Text = "3 customers", Location = new Point(460, 90), AutoSize = true };
             var panelInfo = new SUInfoPanel { Title = "Tip", Information = "Select a row to edit it.", Location = new Point(460, 120), Size = new Size(300, 100) };
 
-            var options = new SUOptionBlockList { Location = new Point(20, 240), Size = new Size(760, 90) };
+            var options = new SUOptionBlockList { Location = new Point(20, 240), Size = new Size(760, 212) };
             foreach (var text in new[] { "Accounts", "Payments", "Reports" })
                 options.Items.Add(new SUOptionBlock { Text = text });
             options.Items.Add(new SUCommandButton { Text = "New" });
 
-            var list = new SUListView { CheckBoxes = true, ShowToggleCheck = true, Location = new Point(20, 340), Size = new Size(760, 180) };
+            var list = new SUListView { CheckBoxes = true, ShowToggleCheck = true, Location = new Point(20, 462), Size = new Size(760, 180) };
             var nameColumn = new OLVColumn { Text = "Name", Width = 300 };
             list.Columns.AddRange(new ColumnHeader[] { nameColumn, new OLVColumn { Text = "Balance", Width = 150 } });
             list.Items.AddRange(new[] { new ListViewItem(new[] { "Acme Ltd", "12.50" }), new ListViewItem(new[] { "Bolt plc", "3.00" }), new ListViewItem(new[] { "Crest & Co", "7.25" }) });
             list.PrimarySortColumn = nameColumn;
             list.PrimarySortOrder = SortOrder.Ascending;
 
-            var pager = new SUPagination { Location = new Point(20, 530) };
+            var pager = new SUPagination { Location = new Point(20, 652) };
             var status = new SUStatusBar { Dock = DockStyle.Bottom, Height = 30 };
-            var spinnerTarget = new Panel { Location = new Point(600, 530), Size = new Size(80, 80) };
+            var spinnerTarget = new Panel { Location = new Point(600, 652), Size = new Size(80, 80) };
 
             form.Controls.AddRange(new Control[] { pager, spinnerTarget, list, options, panelInfo, info, image, link, button, combo, drop, password, name, label, title, bar, status });
             pager.TotalRowCount = 25;

@@ -10,11 +10,8 @@ namespace Sage.Authorisation.Client
     /// </summary>
     public class OAuthClient : IDisposable
     {
-        private readonly string _clientId;
-
         public OAuthClient(string clientId)
         {
-            _clientId = clientId;
         }
 
         public bool SuppressRefreshTokenPersistence { private get; set; }
