@@ -106,6 +106,11 @@ namespace GaldaVel.Client
 			OnStatusChanged(EventArgs.Empty);
 		}
 
+		public void Cancel()
+		{
+			if (!IsComplete) _cancellationTokenSource.Cancel();
+		}
+
 		protected abstract TResponse OnRun();
 
 		#endregion
