@@ -71,6 +71,13 @@ namespace GaldaVel.Controls
             base.OnClosing(e);
         }
         
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Application.RemoveMessageFilter(this);
+            base.Dispose(disposing);
+        }
+        
         // Scheme -----------------------------------------
         internal void SetScheme(Common.Scheme._Form scheme)
         {
