@@ -174,7 +174,7 @@ public class SUSpinner : IDisposable
 			if (_panel != null)
 			{
 				// The panel is taken out of the parent's Controls before it is disposed.
-				_target.Parent.Controls.Remove(_panel);
+				if (_panel.Parent != null) _panel.Parent.Controls.Remove(_panel);
 				_panel.Dispose();
 				_panel = null;
 			}
