@@ -38,7 +38,7 @@ namespace GaldaVel.Controls
             get { return _progressMaximum; }
             set
             {
-                _progressMaximum = (int) value;
+                _progressMaximum = value;
                 // The bar always runs from 0 to 100 and shows a percentage. It is hidden while the
                 // maximum is 0 or less.
                 progressBar.Maximum = 100;
@@ -157,6 +157,11 @@ namespace GaldaVel.Controls
                                     var e = task.Exception.GetUnderlyingException();
                                     if (error != null)
                                         error(e);
+                                }
+                                else if (task.IsCanceled)
+                                {
+                                    if (error != null)
+                                        error(new TaskCanceledException(task));
                                 }
                                 else if (success != null)
                                     success(task.Result);
