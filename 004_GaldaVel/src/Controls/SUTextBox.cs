@@ -448,7 +448,7 @@ namespace GaldaVel.Controls
 				if (m.Msg == 0x0f && !Focused && Text.Length == 0 && !String.IsNullOrEmpty(Hint))
 				{
 					PaintEventArgs args = new PaintEventArgs(Graphics.FromHwnd(m.HWnd), ClientRectangle);
-					Graphics graphics = args.Graphics;
+					using (Graphics graphics = args.Graphics)
 					using (Brush brush = new SolidBrush(_scheme.HintForeColor))
 					{
 						// Drawn from the top-left corner of the client area in the scheme's hint
