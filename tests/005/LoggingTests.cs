@@ -24,12 +24,13 @@ namespace Tests.Diagnostics
         }
 
         [Fact]
-        public void LevelsMatchExactlyAndAllPassesEverything()
+        public void LevelsPassTheirOwnAndGraverEventsAndAllPassesEverything()
         {
             using (var block = new DiagnosisBlock("levels"))
             {
                 Assert.True(block.IsCategoryLevelEnabled("General", TraceEventType.Warning));
-                Assert.False(block.IsCategoryLevelEnabled("General", TraceEventType.Error));
+                Assert.True(block.IsCategoryLevelEnabled("General", TraceEventType.Error));
+                Assert.False(block.IsCategoryLevelEnabled("General", TraceEventType.Information));
                 Assert.True(block.IsCategoryLevelEnabled("Exception", TraceEventType.Verbose));
                 Assert.False(block.IsCategoryLevelEnabled("Unconfigured", TraceEventType.Critical));
             }

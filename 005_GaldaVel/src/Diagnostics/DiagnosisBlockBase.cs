@@ -83,9 +83,9 @@ namespace GaldaVel.Diagnostics
         }
 
         /// <summary>
-        /// Off or unknown levels return false and All returns true. Otherwise the type must equal
-        /// the single level in the low byte, so Warning does not enable Error, and a combined value
-        /// like Warning|Error (0x7) matches no case and returns false.
+        /// Off or unknown levels return false and All returns true. Otherwise the type must be at
+        /// least as severe as the level in the low byte, so Warning also enables Error and Critical,
+        /// and a value that matches no case returns false.
         /// </summary>
         public bool IsCategoryLevelEnabled(string category, TraceEventType type)
         {
@@ -105,13 +105,13 @@ namespace GaldaVel.Diagnostics
                     case SourceLevels.Critical:
                         return type == TraceEventType.Critical;
                     case SourceLevels.Error:
-                        return type == TraceEventType.Error;
+                        return type <= TraceEventType.Error;
                     case SourceLevels.Warning:
-                        return type == TraceEventType.Warning;
+                        return type <= TraceEventType.Warning;
                     case SourceLevels.Information:
-                        return type == TraceEventType.Information;
+                        return type <= TraceEventType.Information;
                     case SourceLevels.Verbose:
-                        return type == TraceEventType.Verbose;
+                        return type <= TraceEventType.Verbose;
                     default:
                         break;
                 }
