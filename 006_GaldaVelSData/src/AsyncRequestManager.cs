@@ -269,6 +269,7 @@ namespace GaldaVel.SData
                 CurrentResponsePage =
                     postTask.Result.Operation.SynchronousResponse;
                 CurrentResponsePageNumber = 1;
+                Location = null;
             }
             else if (postTask.Result.Operation.StatusCode == HttpStatusCode.Accepted)
             {
@@ -328,7 +329,15 @@ namespace GaldaVel.SData
             }
 
             // BuildPollingUri needs Location from a 202 response; after a synchronous 200,
-            // Location is null and building the uri fails.
+            // Location is null and there is nothing further to poll.
+            if (Location == null)
+            {
+                CurrentResponsePage = default(TResponse);
+                CurrentResponsePageNumber = pageNumber;
+                IsFinished = true;
+                return true;
+            }
+
             ValidatePollParameters(Tracking, Location);
 
             var pollUri = BuildPollingUri(pageNumber);
