@@ -288,6 +288,11 @@ namespace GaldaVel.SData.Expressions
 						return _oSignedPrimitiveTypes[signedOverall];
 					return _oUnsignedPrimitiveTypes[signedOverall];
 				}
+				// An enum paired with an int takes the enum type.
+				if ( type1.IsEnum && type2 == typeof( int ) )
+					return type1;
+				if ( type2.IsEnum && type1 == typeof( int ) )
+					return type2;
 				// Non-primitive value types that differ, such as DateTime and decimal, have no
 				// common type.
 				return null;
