@@ -137,7 +137,7 @@ namespace GaldaVel.SData.Expressions
             if (type == typeof(string))
                 return GetLiteralExpression((string)value);
             else if (type == typeof(int) || type == typeof(uint) || type == typeof(short) || type == typeof(ushort) || type == typeof(long) || type == typeof(ulong))
-                return GetLiteralExpression(Convert.ToInt32(value));
+                return Convert.ToString(value, CultureInfo.InvariantCulture);
             else if (type == typeof(double) || type == typeof(float) || type == typeof(decimal))
                 return GetLiteralExpression(Convert.ToDouble(value));
             else if (type == typeof(DateTime))
