@@ -98,9 +98,9 @@ namespace GaldaVel.SData.Expressions
 
         public void SetValue(object value, IExpressionEnvironment environment)
         {
-            // SetValue and CheckReadOnly re-resolve only when nothing is cached, not when the
+            // SetValue and CheckReadOnly re-resolve when nothing is cached or when the
             // environment differs.
-            if (_oField == null)
+            if (_oField == null || (_oEnvironment != environment))
                 CheckTypes(environment);
 
             try
@@ -120,7 +120,7 @@ namespace GaldaVel.SData.Expressions
 
         public bool CheckReadOnly(IExpressionEnvironment env)
         {
-            if (_oField == null)
+            if (_oField == null || (_oEnvironment != env))
                 CheckTypes(env);
 
             try
