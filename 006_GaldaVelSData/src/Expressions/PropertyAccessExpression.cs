@@ -112,7 +112,7 @@ namespace GaldaVel.SData.Expressions
 
 			// if the expression was an indexed data field, simply return it's value - the type has already
 			// been checked before
-			return _oField.Value;
+			return ( (IDataFields)Children[0].Evaluate( env ) )[_strProperty].Value;
 		}
 
 		/// <summary>
@@ -156,8 +156,8 @@ namespace GaldaVel.SData.Expressions
 					}
 				}
 
-				// For a field collection, the field object itself is cached. This binds the node
-				// to the instance seen during type checking.
+				// For a field collection, the field object itself is cached for its type. Values
+				// are read and written on the current target.
 				if ( typeof( IDataFields ).IsAssignableFrom( sourceType ) )
 				{
 					if ( testValue == null )
@@ -233,7 +233,7 @@ namespace GaldaVel.SData.Expressions
 			else if ( _oProperty != null )
 				_oProperty.SetValue( this.Children[0].Evaluate( environment ), CustomBinder.Current.ChangeType( value, _oProperty.PropertyType, null ) );
 			else
-				_oField.Value = CustomBinder.Current.ChangeType( value, _oField.Type, null );
+				( (IDataFields)this.Children[0].Evaluate( environment ) )[_strProperty].Value = CustomBinder.Current.ChangeType( value, _oField.Type, null );
 		}
 
 		/// <summary>
