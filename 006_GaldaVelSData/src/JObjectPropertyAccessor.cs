@@ -53,7 +53,7 @@ namespace GaldaVel.SData
                 throw new ArgumentNullException("name");
             }
 
-            token.Replace(JToken.FromObject(value));
+            token.Replace(value == null ? new JValue((object)null) : JToken.FromObject(value));
         }
 
         /// <summary>
