@@ -3,6 +3,7 @@ namespace GaldaVel.SData
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Globalization;
 
     public class MediaTypeRange
     {
@@ -104,7 +105,7 @@ namespace GaldaVel.SData
 
             // A value that doesn't parse falls back to 1. There is no range check, so "q=2" gives
             // 2.
-            if (!float.TryParse(range, out quality))
+            if (!float.TryParse(range, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out quality))
             {
                 Quality = DefaultQuality;
                 return;
