@@ -89,9 +89,9 @@ namespace GaldaVel.SData
 
         protected void Serialize(Stream stream, object value)
         {
-            // Serialization uses ResponseContentType, not RequestContentType; during build the two
-            // are equal unless a setter has changed one of them.
-            MediaSerializer.Serialize(stream, value, ResponseContentType ?? DefaultMediaType);
+            // Serialization uses RequestContentType so the body matches the Content-Type header;
+            // ResponseContentType is used only when no request type is set.
+            MediaSerializer.Serialize(stream, value, RequestContentType ?? ResponseContentType ?? DefaultMediaType);
         }
 
         protected T Deserialize<T>(Stream stream)
