@@ -164,9 +164,13 @@ namespace GaldaVel.SData
                 {
                     var name = names[index];
                     var property = PropertyExtensions.GetProperty(target, name);
-                    // A segment that cannot be resolved is skipped silently and the walk goes on
-                    // from the same object, so a mistyped middle segment lets the next segment be
-                    // looked up one level too high.
+                    // A segment that cannot be resolved ends the walk and gives null, the same as
+                    // an unresolved last segment, and nothing is read or written.
+                    if (property == null)
+                    {
+                        return null; // not found
+                    }
+
                     if (property != null)
                     {
                         var parent = target;

@@ -145,6 +145,9 @@ namespace Tests.SData
             var customer = new Customer();
             PropertyExtensions.SetPropertyValue("Address.City", customer, "Leeds");
             Assert.Equal("Leeds", PropertyExtensions.GetPropertyValue("Address.City", customer));
+            var account = new Account { Name = "Acme" };
+            PropertyExtensions.SetPropertyValue("Owner.Name", account, "Bob");
+            Assert.Equal("Acme", account.Name);
             Assert.Equal("Key", PropertyExtensions.GetProperty(new SDataObjectT<Account>(), "$key").Name);
             Assert.Equal("accounts", SMECollectionAttribute.GetRootCollection<Account>());
             Assert.Equal("Address", SMECollectionAttribute.GetRootCollection<Address>());
