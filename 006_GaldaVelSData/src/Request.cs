@@ -61,9 +61,9 @@ namespace GaldaVel.SData
         /// <param name="operations">The <see cref="Operation"/>s that will be performed as part of a batch.</param>
         public Request(Uri uri, List<Operation> operations)
         {
-            // Null is stored as given, so IsBatch, ToString and sending all need a list to be
-            // supplied before they are used.
-            Operations = operations;
+            // Null is replaced with an empty list, so IsBatch, ToString and sending can be used
+            // without one being supplied.
+            Operations = operations ?? new List<Operation>();
 
             // Ten minutes in milliseconds; SendWorker applies the same value to both the connect
             // timeout and the read/write timeout.
