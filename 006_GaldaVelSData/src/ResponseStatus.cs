@@ -18,7 +18,8 @@ namespace GaldaVel.SData
                         (statusCode == HttpStatusCode.OK) ||
                         (statusCode == HttpStatusCode.NotModified));
             case RequestVerb.HEAD:
-                return (statusCode == HttpStatusCode.NotModified);
+                return ((statusCode == HttpStatusCode.OK) ||
+                        (statusCode == HttpStatusCode.NotModified));
             case RequestVerb.POST:
                 return (statusCode == HttpStatusCode.Created);
             case RequestVerb.PUT:
