@@ -11,7 +11,7 @@ namespace GaldaVel.SData
     ///http://hostname/path/to/file[;parameters][?query][#fragment]
     ///</remarks>
     [Serializable]
-    public class SDataUri : Uri
+    public class SDataUri : Uri, ISerializable
     {
         private const string MaximumCountName = "_maximumCount";
 
@@ -106,13 +106,18 @@ namespace GaldaVel.SData
 
         #region System.Runtime.Serialization.ISerializable
         /// <summary>
-        /// This declares a new virtual method alongside the base one, so the maximum count is
-        /// serialized only when the call is made through SDataUri.
+        /// This declares a new virtual method alongside the base one; the interface is
+        /// re-implemented below so formatters also serialize the maximum count.
         /// </summary>
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
             info.AddValue(MaximumCountName, _maximumCount);
+        }
+
+        void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            GetObjectData(info, context);
         }
         #endregion
 
