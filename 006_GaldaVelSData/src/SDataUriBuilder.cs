@@ -9,7 +9,7 @@ namespace GaldaVel.SData
     public class SDataUriBuilder : UriBuilder
     {
         public SDataUriBuilder()
-            : this((string) null)
+            : base()
         {
         }
 
