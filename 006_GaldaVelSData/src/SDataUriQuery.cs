@@ -1143,6 +1143,11 @@ namespace GaldaVel.SData
                     if (node.Level == InclusionLevel.AtLeastStructure)
                     {
                         captureChildren = true;
+                        if (level == InclusionLevel.Include && (node._oChildren == null || node._oChildren.Count == 0))
+                        {
+                            items.Add(path);
+                            captureChildren = false;
+                        }
                     }
                 }
 
