@@ -117,9 +117,9 @@ namespace GaldaVel.SData.Schemas
                         JsonMetadataPropertyMetadata prop = (JsonMetadataPropertyMetadata)reference;
                         refProto = prop.ReferencePrototype;
 
-                        // The comparison is an exact, case-sensitive string match, and it throws
-                        // if ReferencePrototype is null.
-                        if (prop.ReferencePrototype.Equals(rootType.Prototype))
+                        // The comparison is an exact, case-sensitive string match, and a null
+                        // ReferencePrototype matches no type.
+                        if (prop.ReferencePrototype != null && prop.ReferencePrototype.Equals(rootType.Prototype))
                         {
                             prop.ResolveReference(rootType);
                             refResolved = true;
@@ -133,7 +133,7 @@ namespace GaldaVel.SData.Schemas
                         JsonMetadataTypeMetadata typeRef = (JsonMetadataTypeMetadata)reference;
                         refProto = typeRef.ReferencePrototype;
 
-                        if (typeRef.ReferencePrototype.Equals(rootType.Prototype))
+                        if (typeRef.ReferencePrototype != null && typeRef.ReferencePrototype.Equals(rootType.Prototype))
                         {
                             typeRef.ResolveReference(rootType);
                             refResolved = true;

@@ -245,7 +245,7 @@ namespace GaldaVel.SData.Schemas
                 if (item._isReferenceType)
                 {
                     // prototype is prefix to item id, like this: ($prototype + /item/id)
-                    _referencePrototype = item._itemType._linkProcessor.Prototype;
+                    _referencePrototype = item._referencePrototype;
                     _contractProcessor.AddReference(this);
 
                 }
