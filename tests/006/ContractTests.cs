@@ -147,6 +147,10 @@ namespace Tests.SData
             Assert.Empty(new ResourceValidator(fromXsd).Validate(new JObjectPropertyAccessor(), new ResourceValidatorContext(RequestVerb.POST, JObject.Parse(@"{""name"":""Ann"",""balance"":1}"), xsdType)).Result);
             var tooLong = new ResourceValidator(fromXsd).Validate(new JObjectPropertyAccessor(), new ResourceValidatorContext(RequestVerb.POST, JObject.Parse(@"{""name"":""TooLongName""}"), xsdType)).Result;
             Assert.Contains("name", Assert.Single(tooLong).Message);
+
+            var bounded = new JsonMetadataContractProcessor(AccountsJson.Replace(@"""sdata/decimal"",", @"""sdata/decimal"", ""$minValue"": 0,"));
+            var negative = new ResourceValidator(bounded).Validate(new JObjectPropertyAccessor(), new ResourceValidatorContext(RequestVerb.POST, JObject.Parse(@"{""name"":""Ann"",""balance"":-1}"), bounded.GetRootCollectionType("accounts"))).Result;
+            Assert.Contains("balance", Assert.Single(negative).Message);
         }
     }
 }

@@ -391,10 +391,14 @@ namespace GaldaVel.SData.Schemas
                     return;
                 }
 
-                // The value is parsed through its string form in the current culture, so a text
-                // that cannot be parsed throws FormatException here rather than being recorded as
-                // an error.
-                DateTime date = DateTime.Parse(value.ToString());
+                // The value is parsed through its string form in the current culture. A text that
+                // cannot be parsed is skipped here and recorded as an error by the conversion step.
+                DateTime date;
+                if (!DateTime.TryParse(value.ToString(), out date))
+                {
+                    return;
+                }
+
                 // Only calendar dates are compared, and today's UTC date is the earliest one
                 // allowed. For example, a value dated yesterday fails, while any time today
                 // passes.
@@ -419,9 +423,18 @@ namespace GaldaVel.SData.Schemas
 
             using (new DiagnosisBlock("ResourceValidator::ValidateFractionDigits", DiagnosticsCategory.SData.ResourceValidator))
             {
-                // The unboxing cast requires an actual decimal. A boxed double or a string throws
-                // InvalidCastException here, even though it could be converted later.
-                var dec = (decimal)value;
+                // The value is converted to decimal. A value that cannot be converted is skipped
+                // here and recorded as an error by the conversion step.
+                decimal dec;
+                try
+                {
+                    dec = Convert.ToDecimal(value, CultureInfo.CurrentCulture);
+                }
+                catch
+                {
+                    return;
+                }
+
                 var decBits = Decimal.GetBits(dec);
 
                 //// last integer of decBits has the scale
@@ -459,7 +472,14 @@ namespace GaldaVel.SData.Schemas
                     return;
                 }
 
-                DateTime date = DateTime.Parse(value.ToString());
+                // As in ValidateAllowHistorical, a text that cannot be parsed is left to the
+                // conversion step.
+                DateTime date;
+                if (!DateTime.TryParse(value.ToString(), out date))
+                {
+                    return;
+                }
+
                 // Any non-zero time of day, even one millisecond, is rejected.
                 if (date.TimeOfDay != new TimeSpan())
                 {
@@ -493,9 +513,8 @@ namespace GaldaVel.SData.Schemas
                     return;
                 }
 
-                // A bound of zero or less is ignored, so a minimum of 0 or a negative minimum is
-                // never enforced.
-                if (property.MinValue.HasValue && (property.MinValue.Value > 0))
+                // Any bound that is set is enforced, including 0 and negative bounds.
+                if (property.MinValue.HasValue)
                 {
                     if (number < property.MinValue.Value)
                     {
@@ -508,8 +527,7 @@ namespace GaldaVel.SData.Schemas
                     }
                 }
 
-                // As with the minimum, a maximum of zero or less is never enforced.
-                if (property.MaxValue.HasValue && (property.MaxValue.Value > 0))
+                if (property.MaxValue.HasValue)
                 {
                     if (number > property.MaxValue.Value)
                     {
