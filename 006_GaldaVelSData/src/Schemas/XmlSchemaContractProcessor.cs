@@ -51,7 +51,7 @@ namespace GaldaVel.SData.Schemas
             // schema to the set wins, and later providers are not called.
             foreach (XmlSchemaProviderAttribute xmlSchemaProvider in type.GetCustomAttributes(typeof(XmlSchemaProviderAttribute), true))
             {
-                MethodInfo method = type.GetMethod(xmlSchemaProvider.MethodName, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+                MethodInfo method = type.GetMethod(xmlSchemaProvider.MethodName, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.FlattenHierarchy);
 
                 if (method != null)
                 {
@@ -289,6 +289,7 @@ namespace GaldaVel.SData.Schemas
             XmlSchema clone = new XmlSchema();
              
             clone.AttributeFormDefault = schema.AttributeFormDefault;
+            clone.ElementFormDefault = schema.ElementFormDefault;
             clone.BlockDefault = schema.BlockDefault;
             clone.FinalDefault = schema.FinalDefault;
             clone.TargetNamespace = schema.TargetNamespace;
