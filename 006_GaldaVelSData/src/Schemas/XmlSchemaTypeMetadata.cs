@@ -83,14 +83,20 @@ namespace GaldaVel.SData.Schemas
 
                 // A non-complex member type gives a null resource, yet a metadata object is still
                 // returned for it.
-                ComplexTypeDetails elementType = complexType.CollectionMemberType as ComplexTypeDetails;
+                SchemaTypeDetails memberType = complexType.CollectionMemberType;
+                if (memberType == null)
+                {
+                    return null;
+                }
+
+                ComplexTypeDetails elementType = memberType as ComplexTypeDetails;
                 ResourceDetails resource = null;
                 if (elementType != null)
                 {
                     resource = LookupResource(elementType);
                 }
 
-                return new XmlSchemaTypeMetadata(resource, elementType);
+                return new XmlSchemaTypeMetadata(resource, memberType);
             }
         }
 
