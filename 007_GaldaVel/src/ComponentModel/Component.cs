@@ -113,7 +113,7 @@ namespace GaldaVel.ComponentModel
                 throw new ArgumentNullException(ArgComponent);
             // Sets Starting on the caller's thread before the task is queued, so the status is no
             // longer Created by the time AsyncStart returns.
-            if (component is IAsyncComponent)
+            if (component is IAsyncComponent && (component.Status == RunningStatus.Created || component.Status == RunningStatus.Stopped))
                 ((IAsyncComponent)component).Starting();
             // Exceptions thrown by Start are captured in the returned task, not thrown to the
             // caller.
@@ -522,14 +522,16 @@ namespace GaldaVel.ComponentModel
             {
                 Task watcher = Task.Factory.StartNew(StatusChangedProc);
                 // Task.Wait returns true if the started Task completes; false if the timeout occurs.
-                return (watcher.Wait(_component.StartupTimeout));
+                bool completed = watcher.Wait(_component.StartupTimeout);
+                _finished = true;
+                return completed;
             }
 
             private void StatusChangedProc()
             {
-                // Only Running or Shutdown ends the loop. Stopped, Disabled or a stuck Starting
-                // keeps it polling every WaitInternal ms.
-                while (_component.Status != RunningStatus.Running && _component.Status != RunningStatus.Shutdown)
+                // Only Running, Shutdown or the end of Wait ends the loop. Stopped, Disabled or a
+                // stuck Starting keeps it polling every WaitInternal ms until Wait returns.
+                while (!_finished && _component.Status != RunningStatus.Running && _component.Status != RunningStatus.Shutdown)
                     Thread.Sleep(WaitInternal);
             }
 
@@ -538,6 +540,7 @@ namespace GaldaVel.ComponentModel
             #region Fields
 
             private IComponent _component;
+            private volatile bool _finished;
 
             #endregion
         }
