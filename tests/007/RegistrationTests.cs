@@ -49,6 +49,7 @@ namespace Tests.Framework
                 Assert.Equal(new[] { "EchoService" }, echoes.Select(r => r.Name).ToArray());
                 Assert.True(File.Exists(dll + ".settings"));
                 Assert.Equal(new[] { "EchoService" }, inspector.GetRegisteredComponentsSupporting(dll, typeof(IEcho).AssemblyQualifiedName).Select(r => r.Name).ToArray());
+                Assert.Contains("ClockService", inspector.GetRegisteredComponents(dll).Select(r => r.Name));
             }
         }
     }

@@ -117,12 +117,11 @@ namespace GaldaVel.ComponentModel
                         var typeToExecuteIn = typeof(TypeInspector);
                         var inspector = (TypeInspector)appDomain.CreateInstanceAndUnwrap(typeToExecuteIn.Assembly.FullName, typeToExecuteIn.FullName);
                         registeredComponents = Clone(inspector.LoadFromAssembly(file));
-                        // The filter runs before saving, so the cached settings file holds only
-                        // matching components. A later call with a different implements value
-                        // reads that filtered cache as it stands.
-                        registeredComponents = FilterRegisteredComponents(registeredComponents, implements);
                         SaveRegisteredComponentsToSettingsFile(registeredComponents, settingsFilename);
                     }
+                    // The filter runs after saving, so the cached settings file holds every
+                    // component and each call filters by its own implements value.
+                    registeredComponents = FilterRegisteredComponents(registeredComponents, implements);
                 }
 
                 return registeredComponents;
@@ -138,6 +137,11 @@ namespace GaldaVel.ComponentModel
                 var i = 0;
                 foreach (var sourceComponent in source)
                 {
+                    if (sourceComponent == null)
+                    {
+                        destination[i++] = null;
+                        continue;
+                    }
                     var component = new TComponent();
                     component.CopyFrom(sourceComponent);
                     destination[i++] = component;
