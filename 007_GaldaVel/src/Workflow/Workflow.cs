@@ -260,7 +260,7 @@ namespace GaldaVel.Workflow
             }
 
             var saa = activity as ArrayOfActivity;
-            if (saa != null)
+            if (saa != null && saa.Activities != null)
             {
                 foreach (var subActivity in saa.Activities)
                 {
