@@ -107,9 +107,15 @@ namespace Sage.IntegratedPayments.Client.Integration
                     }
 
                     // Runs under the lock, so concurrent callers wait for one scan and then share
-                    // the same cached array. A cancelled scan still caches its partial result
-                    // until a watched file changes.
-                    this._plugins = this.GetPluginsWorker(cancelToken);
+                    // the same cached array. A cancelled scan returns its partial result without
+                    // caching it.
+                    var result = this.GetPluginsWorker(cancelToken);
+                    if (cancelToken.IsCancellationRequested)
+                    {
+                        return result;
+                    }
+
+                    this._plugins = result;
                 }
 
                 return this._plugins;
@@ -147,11 +153,11 @@ namespace Sage.IntegratedPayments.Client.Integration
                     var assembly = Assembly.LoadFile(file);
                     foreach (Type type in assembly.GetExportedTypes())
                     {
-                        if (typeof(ISIPSClientPlugIn).IsAssignableFrom(type))
+                        if (typeof(ISIPSClientPlugIn).IsAssignableFrom(type) && !type.IsAbstract)
                         {
                             // The plug-in type needs a public parameterless constructor. The
-                            // interface itself and abstract types are assignable too, but they
-                            // throw here, so one of them ends the scan of its file.
+                            // interface itself and abstract types are assignable too, so they
+                            // are skipped.
                             var plugin = Activator.CreateInstance(type) as ISIPSClientPlugIn;
                             if (plugin != null)
                             {
