@@ -94,10 +94,11 @@ namespace Sage.IntegratedPayments.Model.Security.Hashing
                     continue;
                 }
 
-                // Primitives, strings, enums and Guids are written with ToString, so
+                // Primitives, strings, enums, Guids, decimals and DateTimes are written with ToString, so
                 // culture-sensitive formatting of numbers affects the hash.
                 if (property.PropertyType.IsPrimitive || property.PropertyType == typeof(string) || property.PropertyType.IsEnum
-                    || property.PropertyType == typeof(Guid))
+                    || property.PropertyType == typeof(Guid) || property.PropertyType == typeof(decimal)
+                    || property.PropertyType == typeof(DateTime))
                 {
                     // this is primitive type, no need to go further down the object graph
                     stringBuilder.Append(value.ToString());
