@@ -46,12 +46,13 @@ public class SIPSAuthenticationProvider : BaseAuthenticationProvider
     }
 
     /// <summary>
-    /// This clears the base session but leaves _accessToken as it was, so IsAuthorised can still
-    /// return true afterwards.
+    /// This clears the base session and the cached _accessToken, so IsAuthorised returns false
+    /// afterwards.
     /// </summary>
     public void Cleanup()
     {
         Clear();
+        _accessToken = string.Empty;
     }
 
     protected override string ClientID 

@@ -19,7 +19,7 @@ namespace Tests.SmallParts
             Assert.False(string.IsNullOrEmpty(provider.GetAuthoirsationToken()));
             Assert.True(provider.IsAuthorised);
             provider.Cleanup();
-            Assert.True(provider.IsAuthorised);
+            Assert.False(provider.IsAuthorised);
             Assert.Equal("abc", provider.ConfiguredClientId);
         }
 
