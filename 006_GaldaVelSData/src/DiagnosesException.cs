@@ -78,8 +78,7 @@ namespace GaldaVel.SData
     private static Diagnoses GetSingleDiagnoses(Severity severity, string message, DiagnosisCode sdataCode, string applicationCode, string stackTrace, string payloadPath)
     {
       var singleDiagnosis = new Diagnosis(severity, message, sdataCode, applicationCode, stackTrace, payloadPath);
-      var diagnoses = new Diagnoses() { singleDiagnosis };
-      return diagnoses;
+      return new Diagnoses() { singleDiagnosis };
     }
 
     /// <summary>

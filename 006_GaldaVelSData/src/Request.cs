@@ -22,7 +22,7 @@ namespace GaldaVel.SData
         /// 429 has no named member in HttpStatusCode on this framework, so the raw number is kept
         /// here and cast where it is exposed.
         /// </summary>
-        private const int TooManyRequestsStatusCode = (int) 429;
+        private const int TooManyRequestsStatusCode = 429;
 
         private Stream _webReponseStream;
         private Stream _webRequestStream;

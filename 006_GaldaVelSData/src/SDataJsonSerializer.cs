@@ -409,8 +409,7 @@ namespace GaldaVel.SData
 
             protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
             {
-                IList<JsonProperty> properties = base.CreateProperties(type, memberSerialization);
-                return properties;
+                return base.CreateProperties(type, memberSerialization);
             }
 
             #region [Nested Classes]

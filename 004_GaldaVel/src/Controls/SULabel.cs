@@ -21,8 +21,7 @@ namespace GaldaVel.Controls
             // allocate one.
             _tooltip = new Lazy<ToolTip>(() =>
                 {
-                    var tt = new ToolTip();
-                    return tt;
+                    return new ToolTip();
                 });
         }
 

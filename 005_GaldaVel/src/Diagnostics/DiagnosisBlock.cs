@@ -112,8 +112,7 @@ namespace GaldaVel.Diagnostics
                     // The cast yields null when the section is missing or of another type, and
                     // Lazy caches that null too, so a section added later is not seen by this
                     // instance.
-                    var s = ConfigurationManager.GetSection(LoggingConfigurationSection) as LoggingSettings;
-                    return s;
+                    return ConfigurationManager.GetSection(LoggingConfigurationSection) as LoggingSettings;
                 },
                 true);
         }

@@ -311,8 +311,7 @@ namespace GaldaVel.SData.Schemas
             }
             else
             {
-                XmlSchemaPropertyMetadata prop = new XmlSchemaPropertyMetadata(propertyType, propertyDetail);
-                return prop;
+                return new XmlSchemaPropertyMetadata(propertyType, propertyDetail);
             }
         }
 

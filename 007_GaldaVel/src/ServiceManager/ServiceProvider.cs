@@ -90,8 +90,7 @@ namespace GaldaVel.ServiceManager
                     // Callers get a copy, so they can iterate while services register or
                     // unregister, because the lock is held only while copying. Changes made later
                     // are not reflected in the array.
-                    IService[] oResult = _oServices.ToArray();
-                    return oResult;
+                    return _oServices.ToArray();
                 }
             }
         }
