@@ -76,6 +76,14 @@ namespace Tests.SData
         }
 
         [Fact]
+        public void ArraysOfUntitledInlineObjectsKeepTheirOwnTitle()
+        {
+            var processor = new JsonMetadataContractProcessor(AccountsJson.Replace(@"""balance"": {", @"""lines"": { ""$title"": ""lines"", ""$type"": ""sdata/array"", ""$item"": { ""$type"": ""sdata/object"" } },
+        ""balance"": {"));
+            Assert.Equal("lines", processor.GetRootCollectionType("accounts").GetProperty("lines").DataType.Name);
+        }
+
+        [Fact]
         public void XsdDescribesTheSameResource()
         {
             var xsd = AccountsXsd()

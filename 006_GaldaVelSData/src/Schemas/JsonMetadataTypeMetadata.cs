@@ -252,7 +252,8 @@ namespace GaldaVel.SData.Schemas
                 else
                 {
                     _itemType = item;
-                    _name = ConvertTypeNameToListName(item.Name);
+                    // An inline item with no $title keeps the collection's own title.
+                    _name = item.Name == null ? _name : ConvertTypeNameToListName(item.Name);
                 }
             }
         }
