@@ -221,7 +221,7 @@ namespace GaldaVel.SData.Linq
         public static bool EnsureCompatible( ref Expression lhs, ref Expression rhs )
         {
             // Only one adjustment is applied: the first helper that succeeds ends the chain, so a
-            // nullable enum is made nullable and is never parsed as an enum.
+            // nullable enum is parsed by EnsureNullableCompatible and never reaches EnsureEnumCompatible.
             if( EnsureNumericCompatible( ref lhs, ref rhs ))
             {
                 return true;
@@ -354,11 +354,12 @@ namespace GaldaVel.SData.Linq
                 return false;
             }
           
-            // add a constant expression for the rhs that is the same type as the lhs
-            Type oNullableType = typeof(Nullable<>).MakeGenericType( oRhsProperty.Value.GetType() );
+            // add a constant expression for the rhs that is the same type as the lhs; an enum takes
+            // a name or number, other values are converted to the property's underlying type
+            Type oUnderlyingType = Nullable.GetUnderlyingType( oInfo.PropertyType );
 
-            object oTarget = Activator.CreateInstance( oNullableType, oRhsProperty.Value ); 
-            rhs = System.Linq.Expressions.Expression.Constant( oTarget, oNullableType );
+            object oTarget = oUnderlyingType.IsEnum ? Enum.Parse( oUnderlyingType, oRhsProperty.Value.ToString(), true ) : System.Convert.ChangeType( oRhsProperty.Value, oUnderlyingType, CultureInfo.InvariantCulture ); 
+            rhs = System.Linq.Expressions.Expression.Constant( oTarget, oInfo.PropertyType );
             return true;
         }
 
