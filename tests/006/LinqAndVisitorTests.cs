@@ -15,11 +15,17 @@ namespace Tests.SData
         public int Age { get; set; }
 
         public decimal Balance { get; set; }
+
+        public int? Rank { get; set; }
+
+        public DayOfWeek? Day { get; set; }
+
+        public DayOfWeek Start { get; set; }
     }
 
     public class LinqAndVisitorTests
     {
-        private static readonly Person[] People = { new Person { Name = "Bob", Age = 30, Balance = 12.5m }, new Person { Name = "Ann", Age = 40, Balance = 20m } };
+        private static readonly Person[] People = { new Person { Name = "Bob", Age = 30, Balance = 12.5m, Rank = 1, Day = DayOfWeek.Monday }, new Person { Name = "Ann", Age = 40, Balance = 20m, Start = DayOfWeek.Friday } };
 
         private static string[] Filter(string text)
         {
@@ -44,6 +50,16 @@ namespace Tests.SData
             Assert.Equal(new[] { "Bob", "Ann" }, Filter("Balance gt 10"));
             Assert.Equal(new[] { "Bob" }, Filter("Balance le 12.5"));
             Assert.Equal(new[] { "Bob" }, Filter("Age lt 30.5"));
+        }
+
+        [Fact]
+        public void NullableAndEnumPropertiesTakeConstantsAndListsInTheirOwnType()
+        {
+            Assert.Equal(new[] { "Bob" }, Filter("Rank eq '1'"));
+            Assert.Equal(new[] { "Bob" }, Filter("Day eq 'monday'"));
+            Assert.Equal(new[] { "Bob" }, Filter("Day eq 1"));
+            Assert.Equal(new[] { "Bob" }, Filter("Rank in (1, 2)"));
+            Assert.Equal(new[] { "Ann" }, Filter("Start in ('Friday', 6)"));
         }
 
         [Fact]

@@ -879,11 +879,15 @@ namespace GaldaVel.SData.Linq
             var list = new List<Expression>();
             foreach( IExpression item in expression.List ) 
             {
-                list.Add( Convert( item ));
+                // Each item is brought to the test expression's type as a comparison would be,
+                // for example a name or number to an enum, or a number to a nullable number.
+                Expression oTest = test;
+                Expression oItem = Convert( item );
+                EnsureCompatible( ref oTest, ref oItem );
+                list.Add( oItem );
             }
 
-            // Every item must have the test expression's type, or NewArrayInit throws; no coercion
-            // like EnsureCompatible is applied to the items.
+            // Every item must have the test expression's type, or NewArrayInit throws.
             Expression newArray = System.Linq.Expressions.Expression.NewArrayInit( test.Type, list );
             // The array is wrapped in a list before Contains, so the call becomes
             // Enumerable.Contains over a List of the test type.
