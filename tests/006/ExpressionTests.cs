@@ -109,6 +109,13 @@ namespace Tests.SData
         }
 
         [Fact]
+        public void ChoicesWidenIntToDecimalAndRefuseADate()
+        {
+            Assert.Equal(1m, new TrinaryExpression(new LiteralExpression(true), new LiteralExpression(1), new LiteralExpression(2.5m), 0, 0, 0, 0).Evaluate(Env));
+            Assert.Throws<ExpressionTypeException>(() => new TrinaryExpression(new LiteralExpression(true), new LiteralExpression(1m), new LiteralExpression(DateTime.Now), 0, 0, 0, 0).CheckTypes(Env));
+        }
+
+        [Fact]
         public void UnknownFieldsAndMismatchedTypesAreRefused()
         {
             var undefined = Assert.Throws<ExpressionUndefinedException>(() => ExpressionLibrary.Parse("Missing gt 1", Env));

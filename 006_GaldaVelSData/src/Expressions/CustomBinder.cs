@@ -262,8 +262,8 @@ namespace GaldaVel.SData.Expressions
 			// look for promotion.
 			if ( type1.IsValueType && type2.IsValueType )
 			{
-				// we only support primitive value type operation
-				if ( type1.IsPrimitive && type2.IsPrimitive )
+				// we only support primitive value type operation, and Decimal, the widest signed type
+				if ( ( type1.IsPrimitive || type1 == typeof( Decimal ) ) && ( type2.IsPrimitive || type2 == typeof( Decimal ) ) )
 				{
 					// we prefer signed types over unsigned types
 					int signed1 = Array.IndexOf( _oSignedPrimitiveTypes, type1 );
