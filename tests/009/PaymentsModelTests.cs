@@ -1,5 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
+using GaldaVel.SData;
 using Sage.IntegratedPayments.Model;
 using Sage.IntegratedPayments.Model.Model.Schema;
 using Sage.IntegratedPayments.Model.Security.Hashing;
@@ -38,6 +39,12 @@ namespace Tests.Payments
             shortOnes.MaskBankDetails();
             Assert.Equal("12", shortOnes.AccountNumber);
             Assert.Equal("*23", shortOnes.SortCode);
+        }
+
+        [Fact]
+        public void BankAccountsNameTheirOwnCollection()
+        {
+            Assert.Equal(SipsSchema.BankAccountCollectionName, SMECollectionAttribute.GetRootCollection<BankAccount>());
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Sage.IntegratedPayments.Service
     /// account.
     /// </summary>
     [DataContract]
-    [SMECollection("debtors")]
+    [SMECollection("bankAccounts")]
     public class BankAccount : PersistentObject, Service.Model.IBankAccount, Sage.IntegratedPayments.Model.IBankAccount, IResourceObject, IUniqueObject
     {
         [DataMember]
