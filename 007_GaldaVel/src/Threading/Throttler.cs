@@ -38,12 +38,13 @@ namespace GaldaVel.Threading
 		/// <summary>Locks the calling thread if we are attempting too many calls too fast</summary>
 		public void WaitIfTooFast()
 		{
-			// A limit of zero means unlimited, and in that case no time queue exists.
-			if (_maxPerPeriod == 0) return;
-
 			// Held across the check, the wait and the enqueue, so calls from all threads together keep the rate.
 			lock (_sync)
 			{
+				// A limit of zero means unlimited, and in that case no time queue exists. Read under
+				// the lock, as ResizeRate may drop the queue while this call waits for it.
+				if (_maxPerPeriod == 0) return;
+
 				DateTime now = DateTime.UtcNow;
 				//if we are trying to make more calls than is allowed
 				if (_times.Count >= _maxPerPeriod)
