@@ -2,6 +2,7 @@ namespace GaldaVel.SData.Linq
 {
     #region Usings
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
@@ -33,7 +34,7 @@ namespace GaldaVel.SData.Linq
         /// </summary>
         private const int FormattedGuidLength = 36;
 
-        private static Dictionary<Type, ConvertExpressionDelegate> _oTypeToDelegate;
+        private static ConcurrentDictionary<Type, ConvertExpressionDelegate> _oTypeToDelegate;
         /// <summary>
         /// The numeric types in the order in which C# widens them; see EnsureNumericCompatible.
         /// </summary>
@@ -47,7 +48,7 @@ namespace GaldaVel.SData.Linq
         /// </summary>
         static LinqExpressionConverter()
         {
-            _oTypeToDelegate = new Dictionary<Type, ConvertExpressionDelegate>();
+            _oTypeToDelegate = new ConcurrentDictionary<Type, ConvertExpressionDelegate>();
 
             // Any public instance method with one IExpression-typed parameter that returns
             // Expression is registered by that parameter type. Adding such a method adds a
@@ -145,8 +146,8 @@ namespace GaldaVel.SData.Linq
             {
                 if( _oTypeToDelegate.TryGetValue( oHierarchy, out oDelegate ))
                 {
-                    // The static cache is written without locking, so conversions running on
-                    // several threads at once can race on the Dictionary.
+                    // The static cache is a concurrent dictionary, so conversions running on
+                    // several threads at once may each add the same entry safely.
                     _oTypeToDelegate[expression.GetType()] = oDelegate;
                     return oDelegate( this, expression );
                 }
