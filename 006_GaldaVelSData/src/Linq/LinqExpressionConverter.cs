@@ -359,7 +359,7 @@ namespace GaldaVel.SData.Linq
             // a name or number, other values are converted to the property's underlying type
             Type oUnderlyingType = Nullable.GetUnderlyingType( oInfo.PropertyType );
 
-            object oTarget = oUnderlyingType.IsEnum ? Enum.Parse( oUnderlyingType, oRhsProperty.Value.ToString(), true ) : System.Convert.ChangeType( oRhsProperty.Value, oUnderlyingType, CultureInfo.InvariantCulture ); 
+            object oTarget = oUnderlyingType.IsEnum ? Enum.Parse( oUnderlyingType, oRhsProperty.Value.ToString(), true ) : System.Convert.ChangeType( oRhsProperty.Value, oUnderlyingType, CultureInfo.InvariantCulture );
             rhs = System.Linq.Expressions.Expression.Constant( oTarget, oInfo.PropertyType );
             return true;
         }
